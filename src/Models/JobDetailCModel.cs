@@ -1,0 +1,285 @@
+using SelreNor.WebAPI.DBModel;
+using SelreNor.WebAPI.FrontDbServices;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+
+using SelreNor.WebAPI.Common;
+
+namespace SelreNor.WebAPI.Models
+{
+    /// <summary>
+    /// Service for importing job data and reading calendar and role-based lists. Every instance
+    /// keeps one database context for all of its calls, so changes tracked by one method stay in
+    /// that context for the next.
+    /// </summary>
+    public class JobDetailCModel
+    {
+        /// <summary>
+        /// Description: To import data from Manager to FMS
+        /// </summary>
+        public void importManagerToJobDetails(List<JobDetail> jobDetails, List<WorkOrder> workOrders, List<Division> divisionList)
+        {
+            // The outer handler only logs errors raised outside the per-row handlers, since each
+            // row swallows its own exception.
+            try
+            {
+                // Any of the three lists may be null, in which case that part of the import is
+                // skipped and the others still run.
+                if (divisionList != null)
+                {
+                    foreach (var item in divisionList)
+                    {
+                        // Each division is saved on its own so one failing row is skipped silently
+                        // and the rest of the list still imports; failures here are not logged.
+                        try
+                        {
+                            frontDB.sp_ImportManagerToDivision(item.OldDivisionID, item.Name, item.Abbreviation);
+                            frontDB.SaveChanges();
+                        }
+                        catch (Exception ex)
+                        {
+
+                        }
+                    }
+                }
+
+                if (jobDetails != null)
+                {
+                    foreach (var item in jobDetails)
+                    {
+                        try
+                        {
+                            // Jobs are imported after divisions because each row carries a
+                            // DivisionId; the fixed true argument is passed for every imported
+                            // job.
+                            frontDB.sp_ImportManagerToJobDetail(item.OldJobId, item.JobNumber, item.CreatedDate, item.Description, item.ClientName, item.ClientMobile, item.AddressLine1,
+                                        item.AddressLine2, item.AddressLine3, item.Town, item.State, item.PostalCode, item.ProjectManager, item.WONumber, item.Status, item.DivisionId, item.DivisionName, true, item.ProjectManagerID);
+
+                            frontDB.SaveChanges();
+                        }
+                        catch (Exception ex)
+                        {
+
+                        }
+                    }
+                }
+
+                if (workOrders != null)
+                {
+                    foreach (var item in workOrders)
+                    {
+                        try
+                        {
+                            // Work orders are imported last so that the jobs they refer to through
+                            // JobBookId have already been written in the step above.
+                            frontDB.sp_ImportManagerToWorkOrder(item.OldWorkOrderId, item.JobBookId, item.WorkOrderNo, item.DateDue, item.Description,
+                                  item.ProjectManager, item.Status, item.IsAssigned, item.IsRework, item.Material, item.IsActive, item.ProjectManagerID);
+                            frontDB.SaveChanges();
+                        }
+                        catch (Exception ex)
+                        {
+
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHandling.ErrorLog("importManagerToJobDetails", ex);
+            }
+        }
+        /// <summary>
+        /// Shared by every method of this instance; the context is never disposed here.
+        /// </summary>
+        SelreNorDBEntities frontDB = new SelreNorDBEntities();
+        Common.Common common = new Common.Common();
+
+        public void updateJodStatus(int workOrderid)
+        {
+            try
+            {
+                var jobDetail = (from job in frontDB.JobDetails
+                                 join wo in frontDB.WorkOrders on job.OldJobId equals wo.JobBookId
+                                 where wo.ID == workOrderid
+                                 select job).FirstOrDefault();
+                if (jobDetail != null)
+                {
+                    jobDetail.IsNew = false;
+                    // The job is found by matching its OldJobId to the work order's JobBookId, so
+                    // only the first matching job is cleared; an unknown work order id leaves
+                    // everything unchanged and any failure is swallowed without logging.
+                    int r = frontDB.CustomSaveChanges("Admin");
+                }
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+
+        public List<sp_GetJobDetailForCalendar_Result> getJobDetailForCalendar(int userID)
+        {
+            List<sp_GetJobDetailForCalendar_Result> results;
+            try
+            {
+                // The stored procedure rows are first projected to an anonymous type and then
+                // copied into new result objects after AsEnumerable, so the returned list holds
+                // fresh objects built in memory rather than the rows read from the procedure.
+                results = (from job in frontDB.sp_GetJobDetailForCalendar(userID)
+                           select new
+                           {
+                               JobID = job.JobID,
+                               JobNumber = job.JobNumber,
+                               ClientName = job.ClientName,
+                               ProjectManager = job.ProjectManager,
+                               JobName = job.JobName,
+                               WorkOrdID = job.WorkOrdID,
+                               WorkOrderNo = job.WorkOrderNo,
+                               ColorCode = job.ColorCode
+                           }).AsEnumerable()
+                      .Select(x => new sp_GetJobDetailForCalendar_Result
+                      {
+                          JobID = x.JobID,
+                          JobNumber = x.JobNumber,
+                          ClientName = x.ClientName,
+                          ProjectManager = x.ProjectManager,
+                          JobName = x.JobName,
+                          WorkOrdID = x.WorkOrdID,
+                          WorkOrderNo = x.WorkOrderNo,
+                          ColorCode = x.ColorCode
+                      }).ToList();
+            }
+            catch (Exception ex)
+            {
+                // On any failure the error is logged under this name and an empty list is
+                // returned, so callers never receive null.
+                LogHandling.ErrorLog("getWorkOrderForMaintenance", ex);
+                results = new List<sp_GetJobDetailForCalendar_Result>();
+            }
+            return results;
+        }
+
+        public List<sp_GetClientForCalendar_Result> getClientForCalendar(int userID)
+        {
+            List<sp_GetClientForCalendar_Result> result;
+            try
+            {
+                // Same two-step copy as the calendar jobs; an error yields an empty list instead
+                // of an exception.
+                result = (from job in frontDB.sp_GetClientForCalendar(userID)
+                          select new
+                          {
+                              ID = job.ID,
+                              OldJobId = job.OldJobId,
+                              JobNumber = job.JobNumber,
+                              ClientName = job.ClientName
+                          }).AsEnumerable()
+                     .Select(x => new sp_GetClientForCalendar_Result
+                     {
+                         ID = x.ID,
+                         OldJobId = x.OldJobId,
+                         JobNumber = x.JobNumber,
+                         ClientName = x.ClientName
+                     }).ToList();
+            }
+            catch (Exception ex)
+            {
+                LogHandling.ErrorLog("getClientForCalendar", ex);
+                result = new List<sp_GetClientForCalendar_Result>();
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Description:get Role Based Job Clients
+        /// </summary>
+        public List<sp_GetRoleBasedJobClient_Result> getRoleBasedJobClient(int userID, int divisionID)
+        {
+            List<sp_GetRoleBasedJobClient_Result> result;
+            try
+            {
+                // Rows are filtered by both the user and the division passed in; on failure an
+                // empty list is returned after logging.
+                result = (from job in frontDB.sp_GetRoleBasedJobClient(userID, divisionID)
+                          select new
+                          {
+                              ID = job.ID,
+                              ClientName = job.ClientName
+                          }).AsEnumerable()
+                     .Select(x => new sp_GetRoleBasedJobClient_Result
+                     {
+                         ID = x.ID,
+                         ClientName = x.ClientName
+                     }).ToList();
+            }
+            catch (Exception ex)
+            {
+                LogHandling.ErrorLog("getRoleBasedJobClient", ex);
+                result = new List<sp_GetRoleBasedJobClient_Result>();
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Description:get Role Based Job Statuses
+        /// </summary>
+        public List<sp_GetRoleBasedJobStatus_Result> getRoleBasedJobStatus(int userID)
+        {
+            List<sp_GetRoleBasedJobStatus_Result> result;
+            try
+            {
+                // Only the ID and Status columns are kept in the returned objects; other fields of
+                // the result type stay at their defaults.
+                result = (from job in frontDB.sp_GetRoleBasedJobStatus(userID)
+                          select new
+                          {
+                              ID = job.ID,
+                              Status = job.Status,
+                          }).AsEnumerable()
+                     .Select(x => new sp_GetRoleBasedJobStatus_Result
+                     {
+                         ID = x.ID,
+                         Status = x.Status,
+                     }).ToList();
+            }
+            catch (Exception ex)
+            {
+                LogHandling.ErrorLog("getRoleBasedJobStatus", ex);
+                result = new List<sp_GetRoleBasedJobStatus_Result>();
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Description:Get Jobs Project Manager
+        /// </summary>
+        public List<sp_GetJobsProjectManager_Result> getJobsProjectManager()
+        {
+            List<sp_GetJobsProjectManager_Result> result;
+            try
+            {
+                // Takes no filter, so every row the procedure returns is listed; on failure an
+                // empty list is returned after logging.
+                result = (from job in frontDB.sp_GetJobsProjectManager()
+                          select new
+                          {
+                              ID = job.ID,
+                              UserName = job.UserName,
+                          }).AsEnumerable()
+                     .Select(x => new sp_GetJobsProjectManager_Result
+                     {
+                         ID = x.ID,
+                         UserName = x.UserName
+                     }).ToList();
+            }
+            catch (Exception ex)
+            {
+                LogHandling.ErrorLog("getJobsProjectManager", ex);
+                result = new List<sp_GetJobsProjectManager_Result>();
+            }
+            return result;
+        }
+    }
+}
