@@ -170,6 +170,36 @@ public class WorkOrderFilter
         get;
         set;
     }
+
+    public string WorkOrderNo
+    {
+        get;
+        set;
+    }
+
+    public string OrderBy
+    {
+        get;
+        set;
+    }
+
+    public string OrderDir
+    {
+        get;
+        set;
+    }
+
+    public Int32? Page
+    {
+        get;
+        set;
+    }
+
+    public Int32? PageSize
+    {
+        get;
+        set;
+    }
 }
 
 /// <summary>

@@ -268,7 +268,7 @@ namespace SelreNor.WebAPI.Controllers
         [HttpGet]
         public WorkOrder GetWorkOrdersByWorkOrdID(string contact)
         {
-            WorkOrder wo = workOrderCModel.getWorkOrdersByWorkOrdID(contact);
+            WorkOrder wo = workOrderCModel.getWorkOrderForCalender(Convert.ToInt32(contact));
             return wo;
         }
 

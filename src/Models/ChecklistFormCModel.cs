@@ -62,6 +62,41 @@ namespace SelreNor.WebAPI.Models
             }
         }
 
+        public List<SelreNor.WebAPI.DBModel.ChecklistForm> GetCheckListFormByID(int checklistFormId)
+        {
+            try
+            {
+                List<SelreNor.WebAPI.DBModel.ChecklistForm> resultList = (from tt in frontDB.ChecklistForms.Where(a => a.ID == checklistFormId)
+                                                                          select new
+                                                                          {
+                                                                              ID = tt.ID,
+                                                                              FormName = tt.FormName,
+                                                                              Description = tt.Description,
+                                                                              WorkOrderID = tt.WorkOrderID,
+                                                                              LastUpdated = tt.LastUpdated,
+                                                                              UpdatedBy = tt.UpdatedBy,
+                                                                              Status = tt.Status,
+                                                                              WorkOrderNo = tt.WorkOrderNo,
+                                                                          }).AsEnumerable().Select(x => new SelreNor.WebAPI.DBModel.ChecklistForm
+                                                                          {
+                                                                              ID = x.ID,
+                                                                              FormName = x.FormName,
+                                                                              Description = x.Description,
+                                                                              WorkOrderID = x.WorkOrderID,
+                                                                              LastUpdated = x.LastUpdated,
+                                                                              UpdatedBy = x.UpdatedBy,
+                                                                              Status = x.Status,
+                                                                              WorkOrderNo = x.WorkOrderNo,
+                                                                          }).ToList();
+                return resultList;
+            }
+            catch (Exception ex)
+            {
+                LogHandling.ErrorLog("GetCheckListFormByID", ex);
+                return new List<ChecklistForm>();
+            }
+        }
+
         /// <summary>
         /// Saves a form. An ID above zero updates the existing form, re-marks which version is
         /// latest and returns 0. Otherwise it inserts the form with a first version and returns the
@@ -237,7 +272,7 @@ namespace SelreNor.WebAPI.Models
                             CreatedBy = userId,
                             CreatedDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow),
                             IsLatest = false
-                        });
+                        }).Entity;
                         // Saved before the task copies, because they need the new version's ID.
                         frontDB.CustomSaveChanges("Admin");
 
@@ -251,7 +286,7 @@ namespace SelreNor.WebAPI.Models
                                 ChecklistFormVersionID = newCheklistFormVerID,
                                 Task = item.Task,
                                 TaskOrder = newChecklistFormVrsIDTaskOrder = item.TaskOrder
-                            });
+                            }).Entity;
                             frontDB.CustomSaveChanges("Admin");
                         }
 
@@ -261,7 +296,7 @@ namespace SelreNor.WebAPI.Models
                             ChecklistFormVersionID = newCheklistFormVerID,
                             Task = checklistFormVersionTaskModel.Task,
                             TaskOrder = newChecklistFormVrsIDTaskOrder + 1
-                        });
+                        }).Entity;
                         frontDB.CustomSaveChanges("Admin");
                     }
                     else
@@ -285,7 +320,7 @@ namespace SelreNor.WebAPI.Models
                             ChecklistFormVersionID = checklistFormVersion.ID,
                             Task = checklistFormVersionTaskModel.Task,
                             TaskOrder = newChklFrmVerTaskID
-                        });
+                        }).Entity;
                         frontDB.CustomSaveChanges("Admin");
                     }
                 }
@@ -463,7 +498,7 @@ namespace SelreNor.WebAPI.Models
                         // SubmitedDate is set to the time the assignment is created.
                         insertChkFrmWOAssignmentData.SubmitedDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
                         insertChkFrmWOAssignmentData.IsLatest = chkFrmWO.IsLatest;
-                        SelreNor.WebAPI.DBModel.ChecklistFormWorkOrderAssignment createChklFrmWO = frontDB.ChecklistFormWorkOrderAssignments.Add(insertChkFrmWOAssignmentData);
+                        SelreNor.WebAPI.DBModel.ChecklistFormWorkOrderAssignment createChklFrmWO = frontDB.ChecklistFormWorkOrderAssignments.Add(insertChkFrmWOAssignmentData).Entity;
                         int i = frontDB.CustomSaveChanges("Admin");
                     }
                     
@@ -619,7 +654,7 @@ namespace SelreNor.WebAPI.Models
                         insertChckFrmAssignmnt.SubmitedDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
                         // The inserted row gets its ID from the save below. New answers then point
                         // at that ID.
-                        checklistFormWOAssignmentUser = frontDB.ChecklistFormWOAssignmentUsers.Add(insertChckFrmAssignmnt);
+                        checklistFormWOAssignmentUser = frontDB.ChecklistFormWOAssignmentUsers.Add(insertChckFrmAssignmnt).Entity;
                         int i = frontDB.CustomSaveChanges("Admin");
                     }
                 }
@@ -653,7 +688,7 @@ namespace SelreNor.WebAPI.Models
                             insertChklistFormUserTaskAnswer.TaskID = taskAnswer.TaskID;
                             insertChklistFormUserTaskAnswer.IsAnswer = taskAnswer.IsAnswer;
                             insertChklistFormUserTaskAnswer.AnswerDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
-                            SelreNor.WebAPI.DBModel.ChecklistFormUserTaskAnswer chkFormUsrTaskAnswer = frontDB.ChecklistFormUserTaskAnswers.Add(insertChklistFormUserTaskAnswer);
+                            SelreNor.WebAPI.DBModel.ChecklistFormUserTaskAnswer chkFormUsrTaskAnswer = frontDB.ChecklistFormUserTaskAnswers.Add(insertChklistFormUserTaskAnswer).Entity;
                             int i = frontDB.CustomSaveChanges("Admin");
                         }
                     }
@@ -684,7 +719,7 @@ namespace SelreNor.WebAPI.Models
                 document.ChecklistFormID = chkFrmID;
                 document.WorkOrderID = workOrdID;
 
-                SelreNor.WebAPI.DBModel.ChecklistDocument chklistDocument = frontDB.ChecklistDocuments.Add(document);
+                SelreNor.WebAPI.DBModel.ChecklistDocument chklistDocument = frontDB.ChecklistDocuments.Add(document).Entity;
                 int i = frontDB.CustomSaveChanges("Admin");
                 status = true;
             }

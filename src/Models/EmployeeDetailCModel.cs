@@ -69,6 +69,118 @@ namespace SelreNor.WebAPI.Models
         #region All employee
 
         /// <summary>
+        /// Get all employee
+        /// </summary>
+        /// <returns>List<EmployeeDetail></returns>
+        public List<EmployeeDetail> getAllEmployee()
+        {
+            List<EmployeeDetail> empList;
+            try
+            {
+                empList = (from emp in frontDB.EmployeeDetails
+                           join rl in frontDB.Roles on emp.RoleId equals (int?)rl.ID into rlj
+                           from rl in rlj.DefaultIfEmpty()
+                           join div in frontDB.Divisions on emp.DivisionId equals (int?)div.ID into drv
+                           from div in drv.DefaultIfEmpty()
+                           select new
+                           {
+                               emp.ID,
+                               emp.OldEmpId,
+                               emp.Firstname,
+                               emp.Lastname,
+                               emp.EmailAddress,
+                               emp.Password,
+                               emp.PhoneNumber,
+                               emp.AddressLine1,
+                               emp.AddressLine2,
+                               emp.AddressLine3,
+                               emp.State,
+                               emp.Country,
+                               emp.Street,
+                               emp.Town,
+                               emp.PostCode,
+                               emp.datCommenced,
+                               emp.CountryID,
+                               emp.StateID,
+                               emp.ProfileImage,
+                               emp.DivisionId,
+                               emp.IsActive,
+                               emp.ResetPasswordToken,
+                               emp.LastSyncDate,
+                               emp.RoleId,
+                               emp.CompanyName,
+                               RoleName = rl.Title,
+                               DivisionName = div.Name
+                           }).AsEnumerable().Select(x => new EmployeeDetail()
+                           {
+                               ID = x.ID,
+                               OldEmpId = x.OldEmpId,
+                               Firstname = x.Firstname,
+                               Lastname = x.Lastname,
+                               EmailAddress = x.EmailAddress,
+                               Password = x.Password,
+                               PhoneNumber = x.PhoneNumber,
+                               AddressLine1 = x.AddressLine1,
+                               AddressLine2 = x.AddressLine2,
+                               AddressLine3 = x.AddressLine3,
+                               State = x.State,
+                               Country = x.Country,
+                               Street = x.Street,
+                               Town = x.Town,
+                               PostCode = x.PostCode,
+                               datCommenced = x.datCommenced,
+                               CountryID = x.CountryID,
+                               StateID = x.StateID,
+                               ProfileImage = x.ProfileImage,
+                               DivisionId = x.DivisionId,
+                               IsActive = x.IsActive,
+                               ResetPasswordToken = x.ResetPasswordToken,
+                               LastSyncDate = x.LastSyncDate,
+                               RoleId = x.RoleId,
+                               CompanyName = x.CompanyName,
+                               RoleName = x.RoleName,
+                               DivisionName = x.DivisionName
+                           }).ToList();
+            }
+            catch (Exception e)
+            {
+                LogHandling.ErrorLog("getAllEmployee", e);
+
+                empList = new List<EmployeeDetail>();
+            }
+            return empList;
+        }
+
+        /// <summary>
+        /// Get autocomplete user
+        /// </summary>
+        /// <returns>List<AutocompleteUser></returns>
+        public List<AutocompleteUser> getAutocompleteUser()
+        {
+            List<AutocompleteUser> userList;
+            try
+            {
+                userList = (from emp in frontDB.EmployeeDetails
+                            join rl in frontDB.Roles on emp.RoleId equals (int?)rl.ID into rlj
+                            from rl in rlj.DefaultIfEmpty()
+                            select new { emp.ID, emp.Firstname, emp.Lastname, emp.RoleId, RoleName = rl.Title }).AsEnumerable().Select(x => new AutocompleteUser()
+                            {
+                                ID = x.ID,
+                                UserName = x.Firstname + " " + x.Lastname,
+                                RoleId = x.RoleId,
+                                RoleName = x.RoleName,
+                            }).ToList();
+            }
+            catch (Exception e)
+            {
+                LogHandling.ErrorLog("getAutocompleteUser", e);
+
+                userList = new List<AutocompleteUser>();
+            }
+            return userList;
+        }
+
+        /// <summary>
         /// Get role based user
         /// </summary>
         /// <param name="userID"></param>
@@ -96,6 +208,39 @@ namespace SelreNor.WebAPI.Models
         }
 
         #endregion All employee
+
+        #region employee login
+
+        /// <summary>
+        /// employee login
+        /// </summary>
+        /// <param name="email"></param>
+        /// <param name="password"></param>
+        /// <param name="deviceToken"></param>
+        /// <returns>EmployeeDetail</returns>
+        public EmployeeDetail employeeLogin(string email, string password, UserDeviceToken deviceToken)
+        {
+            EmployeeDetail empDetail;
+            try
+            {
+                var encodedPassword = common.EncodePasswordToBase64(password);
+                empDetail = getAllEmployee().FirstOrDefault(emp => emp.EmailAddress == email && emp.Password == encodedPassword);
+
+                if (empDetail != null && deviceToken != null && !string.IsNullOrEmpty(deviceToken.DeviceToken))
+                {
+                    createUserDevice(empDetail.ID, deviceToken.DeviceToken, deviceToken.DeviceType);
+                }
+            }
+            catch (Exception e)
+            {
+                LogHandling.ErrorLog("employeeLogin", e);
+
+                empDetail = null;
+            }
+            return empDetail;
+        }
+
+        #endregion employee login
 
         #region create user
 
@@ -140,7 +285,7 @@ namespace SelreNor.WebAPI.Models
                     newEmp.RoleId = stgEmployee.RoleId;
                     newEmp.CompanyName = stgEmployee.CompanyName;
 
-                    var addEmp = frontDB.EmployeeDetails.Add(newEmp);
+                    var addEmp = frontDB.EmployeeDetails.Add(newEmp).Entity;
 
                     int i = frontDB.CustomSaveChanges("Admin");
                     if (addEmp != null)

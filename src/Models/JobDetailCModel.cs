@@ -1,5 +1,4 @@
 using SelreNor.WebAPI.DBModel;
-using SelreNor.WebAPI.FrontDbServices;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -117,6 +116,104 @@ namespace SelreNor.WebAPI.Models
             {
 
             }
+        }
+
+        public List<JobDetail> getJobDetails(int userID, JobFilter jobFilter)
+        {
+            List<JobDetail> results;
+            try
+            {
+                // If no employee has this ID, FirstOrDefault yields null and reading RoleId throws;
+                // the catch then returns an empty list.
+                var user = frontDB.EmployeeDetails.Where(a => a.ID == userID).Select(a => new { a.RoleId, a.DivisionId }).FirstOrDefault();
+                // As in DivisionCModel.getDivisionByUser: SystemAdmin, or a non-Manager in division 1, sees all jobs; everyone else only their division's.
+                bool allDivisions = user.RoleId == (int)Common.Common.Roles.SystemAdmin || (user.RoleId != (int)Common.Common.Roles.Manager && user.DivisionId == 1);
+
+                var jobs = frontDB.JobDetails.AsQueryable();
+                if (!allDivisions)
+                {
+                    jobs = jobs.Where(job => job.DivisionId == user.DivisionId);
+                }
+                if (jobFilter.DivisionID > 0)
+                {
+                    jobs = jobs.Where(job => job.DivisionId == jobFilter.DivisionID);
+                }
+                if (!string.IsNullOrEmpty(jobFilter.Client))
+                {
+                    jobs = jobs.Where(job => job.ClientName == jobFilter.Client);
+                }
+                if (!string.IsNullOrEmpty(jobFilter.Status))
+                {
+                    jobs = jobs.Where(job => job.Status == jobFilter.Status);
+                }
+                if (jobFilter.jobDate != DateTime.MinValue)
+                {
+                    DateTime jobDate = jobFilter.jobDate.Date;
+                    jobs = jobs.Where(job => job.CreatedDate.Date == jobDate);
+                }
+                if (jobFilter.ProjectManagerID > 0)
+                {
+                    jobs = jobs.Where(job => job.ProjectManagerID == jobFilter.ProjectManagerID);
+                }
+
+                results = jobs.OrderByDescending(job => job.CreatedDate)
+                           .Select(job => new
+                           {
+                               job.ID,
+                               job.OldJobId,
+                               job.JobNumber,
+                               job.CreatedDate,
+                               job.Description,
+                               job.ClientName,
+                               job.ClientMobile,
+                               job.AddressLine1,
+                               job.AddressLine2,
+                               job.AddressLine3,
+                               job.Town,
+                               job.State,
+                               job.PostalCode,
+                               job.ProjectManager,
+                               job.ProjectManagerID,
+                               job.WONumber,
+                               job.Status,
+                               job.IsNew,
+                               job.JobSyncDate,
+                               job.JobUpdateDate,
+                               job.DivisionId,
+                               job.DivisionName
+                           }).AsEnumerable()
+                      .Select(x => new JobDetail
+                      {
+                          ID = x.ID,
+                          OldJobId = x.OldJobId,
+                          JobNumber = x.JobNumber,
+                          CreatedDate = x.CreatedDate,
+                          Description = x.Description,
+                          ClientName = x.ClientName,
+                          ClientMobile = x.ClientMobile,
+                          AddressLine1 = x.AddressLine1,
+                          AddressLine2 = x.AddressLine2,
+                          AddressLine3 = x.AddressLine3,
+                          Town = x.Town,
+                          State = x.State,
+                          PostalCode = x.PostalCode,
+                          ProjectManager = x.ProjectManager,
+                          ProjectManagerID = x.ProjectManagerID,
+                          WONumber = x.WONumber,
+                          Status = x.Status,
+                          IsNew = x.IsNew,
+                          JobSyncDate = x.JobSyncDate,
+                          JobUpdateDate = x.JobUpdateDate,
+                          DivisionId = x.DivisionId,
+                          DivisionName = x.DivisionName
+                      }).ToList();
+            }
+            catch (Exception ex)
+            {
+                LogHandling.ErrorLog("getJobDetails", ex);
+                results = new List<JobDetail>();
+            }
+            return results;
         }
 
         public List<sp_GetJobDetailForCalendar_Result> getJobDetailForCalendar(int userID)

@@ -70,7 +70,7 @@ namespace SelreNor.WebAPI.Models
                         CompleteDescription = mtnce.CompleteDescription,
                     };
 
-                    var mtDone = frontDB.Maintenances.Add(maintenance);
+                    var mtDone = frontDB.Maintenances.Add(maintenance).Entity;
                     // The insert is saved first so that mtDone.ID holds the database-generated key
                     // before the notification and activity entry use it.
                     var result = frontDB.CustomSaveChanges("Admin");
@@ -353,7 +353,7 @@ namespace SelreNor.WebAPI.Models
                 };
 
                 var mtTypeDone = frontDB.MaintenanceTypes.Add(mtType);
-                var result = frontDB.CustomSaveChanges("Admin");
+                frontDB.CustomSaveChanges("Admin");
 
             }
             catch (Exception ex)
@@ -423,7 +423,7 @@ namespace SelreNor.WebAPI.Models
                 };
 
                 var mpTypeDone = frontDB.MaintenancePartTypes.Add(mpType);
-                var result = frontDB.CustomSaveChanges("Admin");
+                frontDB.CustomSaveChanges("Admin");
 
             }
             catch (Exception ex)
@@ -536,6 +536,98 @@ namespace SelreNor.WebAPI.Models
             }
         }
 
+        public List<Maintenance> getMaintenanceDetails(MaintenanceFilter filter)
+        {
+            try
+            {
+                // A null filter, or a filter field left empty or zero, does not restrict the list.
+                var mtList = from mt in frontDB.Maintenances
+                             join mtp in frontDB.MaintenanceTypes on mt.MaintenanceTypeId equals mtp.ID into mtpj
+                             from mtp in mtpj.DefaultIfEmpty()
+                             join mpt in frontDB.MaintenancePartTypes on mt.MaintenancePartTypeId equals mpt.ID into mptj
+                             from mpt in mptj.DefaultIfEmpty()
+                             join usr in frontDB.EmployeeDetails on mt.UserID equals usr.ID into usrj
+                             from usr in usrj.DefaultIfEmpty()
+                             join wo in frontDB.WorkOrders on mt.WorkOrderId equals wo.ID into woj
+                             from wo in woj.DefaultIfEmpty()
+                             select new
+                             {
+                                 mt.ID,
+                                 mt.WorkOrderId,
+                                 mt.WorkOrderNo,
+                                 mt.MaintenanceTypeId,
+                                 mt.MaintenancePartTypeId,
+                                 mt.MaintenanceDate,
+                                 mt.Status,
+                                 mt.UserID,
+                                 usr.Firstname,
+                                 usr.Lastname,
+                                 mt.Description,
+                                 MTypeTitle = mtp.Title,
+                                 MPartTypeTitle = mpt.Title,
+                                 mt.MLatitude,
+                                 mt.MLongitude,
+                                 mt.CompleteDescription,
+                                 mt.AssignmentDate,
+                                 mt.CompletedDate,
+                                 mt.ApprovedBy,
+                                 wo.ClientName
+                             };
+
+                if (filter != null)
+                {
+                    if (!string.IsNullOrEmpty(filter.ClientName))
+                    {
+                        mtList = mtList.Where(mt => mt.ClientName == filter.ClientName);
+                    }
+                    if (filter.MTypeID > 0)
+                    {
+                        mtList = mtList.Where(mt => mt.MaintenanceTypeId == filter.MTypeID);
+                    }
+                    if (filter.MPartTypeID > 0)
+                    {
+                        mtList = mtList.Where(mt => mt.MaintenancePartTypeId == filter.MPartTypeID);
+                    }
+                    if (filter.RaisedBy > 0)
+                    {
+                        mtList = mtList.Where(mt => mt.UserID == filter.RaisedBy);
+                    }
+                    if (!string.IsNullOrEmpty(filter.Status))
+                    {
+                        mtList = mtList.Where(mt => mt.Status == filter.Status);
+                    }
+                }
+
+                return mtList.OrderByDescending(mt => mt.MaintenanceDate).AsEnumerable().Select(x =>
+                      new Maintenance()
+                      {
+                          ID = x.ID,
+                          WorkOrderId = x.WorkOrderId,
+                          WorkOrderNo = x.WorkOrderNo,
+                          MaintenanceTypeId = x.MaintenanceTypeId,
+                          MaintenancePartTypeId = x.MaintenancePartTypeId,
+                          MaintenanceDate = x.MaintenanceDate,
+                          Status = x.Status,
+                          UserID = x.UserID,
+                          Username = x.Firstname + " " + x.Lastname,
+                          Description = x.Description,
+                          MTypeTitle = x.MTypeTitle,
+                          MPartTypeTitle = x.MPartTypeTitle,
+                          MLatitude = x.MLatitude,
+                          MLongitude = x.MLongitude,
+                          CompleteDescription = x.CompleteDescription,
+                          AssignmentDate = x.AssignmentDate,
+                          CompletedDate = x.CompletedDate,
+                          ApprovedBy = x.ApprovedBy
+                      }).ToList();
+            }
+            catch (Exception ex)
+            {
+                LogHandling.ErrorLog("getMaintenanceDetails", ex);
+                return new List<Maintenance>();
+            }
+        }
+
         /// <summary>
         /// Inserts a new document row with the current AEST upload time; returns false on any save
         /// error.
@@ -633,6 +725,13 @@ namespace SelreNor.WebAPI.Models
             }
         }
 
+        public List<MaintenanceDocument> getMaintenanceDocumentByAssignID(int mtAssignID)
+        {
+            // The documents of the maintenance the assignment belongs to.
+            int mtanceID = frontDB.MaintenanceAssignments.Where(mta => mta.ID == mtAssignID).Select(mta => mta.MaintenanceID).FirstOrDefault();
+            return getMaintenanceDocument(mtanceID);
+        }
+
         /// <summary>
         /// Returns true even when no document has the ID, so a repeated delete still reports
         /// success. This removes the row only and does not touch the stored file.
@@ -695,7 +794,7 @@ namespace SelreNor.WebAPI.Models
                         CreatedDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow),
                     };
 
-                    var mAsmtList = frontDB.MaintenanceAssignments.Add(mtAsmt);
+                    var mAsmtList = frontDB.MaintenanceAssignments.Add(mtAsmt).Entity;
                     var result = frontDB.CustomSaveChanges("Admin");
 
                     var actTrack = new ActivityTracker();
@@ -845,6 +944,66 @@ namespace SelreNor.WebAPI.Models
             catch (Exception ex)
             {
                 LogHandling.ErrorLog("getMaintenanceAssignment", ex);
+                return new List<MaintenanceAssignment>();
+            }
+        }
+
+        /// <summary>
+        /// Returns the user's assignments that are not soft-deleted.
+        /// </summary>
+        public List<MaintenanceAssignment> getMaintenanceAssignmentForUser(int userID)
+        {
+            try
+            {
+                return
+                       (from moa in frontDB.MaintenanceAssignments
+                        join usr in frontDB.EmployeeDetails
+                        on moa.UserId equals usr.ID
+                        where moa.UserId == userID && moa.IsDeleted == false
+                        select new
+                        {
+                            moa.ID,
+                            moa.UserId,
+                            moa.WorkOrderId,
+                            moa.Description,
+                            moa.RateType,
+                            moa.Rate,
+                            moa.FromDate,
+                            moa.ToDate,
+                            usr.Firstname,
+                            usr.Lastname,
+                            moa.SendDateTime,
+                            moa.MaintenanceStatus,
+                            moa.IsDeleted,
+                            moa.MaintenanceID,
+                            moa.CreatedDate,
+                            moa.ModifyDate,
+                            moa.CounterFlag
+                        }).AsEnumerable().Select(x =>
+                      new MaintenanceAssignment()
+                      {
+                          ID = x.ID,
+                          UserId = x.UserId,
+                          WorkOrderId = x.WorkOrderId,
+                          Description = x.Description,
+                          RateType = x.RateType,
+                          Rate = x.Rate,
+                          FromDate = x.FromDate,
+                          ToDate = x.ToDate,
+                          UserName = x.Firstname + " " + x.Lastname,
+                          SendDateTime = x.SendDateTime,
+                          MaintenanceStatus = x.MaintenanceStatus,
+                          IsDeleted = x.IsDeleted,
+                          MaintenanceID = x.MaintenanceID,
+                          CreatedDate = x.CreatedDate,
+                          ModifyDate = x.ModifyDate,
+                          CounterFlag = x.CounterFlag
+                      }).ToList();
+
+            }
+            catch (Exception ex)
+            {
+                LogHandling.ErrorLog("getMaintenanceAssignmentForUser", ex);
                 return new List<MaintenanceAssignment>();
             }
         }

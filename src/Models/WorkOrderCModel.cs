@@ -7,7 +7,6 @@ using System.Web.Configuration;
 using SelreNor.WebAPI.Common;
 using System.IO;
 using SelreNor.WebAPI.DBModel;
-using SelreNor.WebAPI.Constants;
 using System.Data.Entity;
 using SelreNor.WebAPI.Authentication;
 using System.Threading.Tasks;
@@ -218,7 +217,7 @@ namespace SelreNor.WebAPI.Models
                     wOrdAssignment.AssignBy = workOrdAsmt.AssignBy;
                     wOrdAssignment.CreatedDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
 
-                    var workOrderAssignedData = frontDB.WorkOrderAssignments.Add(wOrdAssignment);
+                    var workOrderAssignedData = frontDB.WorkOrderAssignments.Add(wOrdAssignment).Entity;
 
 
                     int res = frontDB.CustomSaveChanges("Admin");
@@ -1036,7 +1035,7 @@ namespace SelreNor.WebAPI.Models
         }
         #endregion
 
-        public List<WorkOrder> getWorkOrders(int userID, int jobId, WorkOrderFilter woFilter)
+        public List<WorkOrder> getWorkOrdersByJobId(int userID, int jobId, WorkOrderFilter woFilter)
         {
             List<WorkOrder> workOrdsItems;
             try
