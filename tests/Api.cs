@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
@@ -63,6 +64,32 @@ namespace SelreNor.WebAPI.Tests
                 Thread.Sleep(100);
             }
             return File.Exists(file) ? File.ReadAllText(file) : "";
+        }
+
+        private static int lastId = new Random().Next(100000, 1000000000);
+
+        /// <summary>
+        /// A new ID of the accounting system, for rows the sync program imports.
+        /// </summary>
+        public static int NextOldId() => Interlocked.Increment(ref lastId);
+
+        /// <summary>
+        /// Imports a division, a job in it and its work orders through ImportManagerToJobDetails, as
+        /// the sync program does, and returns the job's work orders as GetWorkOrdersByJobId lists
+        /// them to the user given.
+        /// </summary>
+        public static JsonArray ImportJob(int userId, params string[] workOrderNos)
+        {
+            int oldDivision = NextOldId(), oldJob = NextOldId();
+            string division = Unique("Division");
+            var body = new
+            {
+                DivisionDetailList = new[] { new { OldDivisionID = oldDivision, Name = division, Abbreviation = "DV" } },
+                JobDetailList = new[] { new { OldJobId = oldJob, JobNumber = oldJob, CreatedDate = DateTime.Today, Description = "Job " + oldJob, ClientName = Unique("Client"), AddressLine1 = "1 Test St", Town = "Toowoomba", State = "QLD", PostalCode = "4350", ProjectManager = "Pat Manager", ProjectManagerID = 1, WONumber = workOrderNos.Length, Status = "Open", DivisionId = oldDivision, DivisionName = division } },
+                WorkOrderDetailList = workOrderNos.Select(no => new { OldWorkOrderId = NextOldId(), JobBookId = oldJob, WorkOrderNo = no, DateDue = DateTime.Today.AddDays(7), Description = "Work order " + no, ProjectManager = "Pat Manager", Status = "Open", IsActive = true, ProjectManagerID = 1 }).ToArray()
+            };
+            Post("ImportManagerToJobDetails", body);
+            return Post($"GetWorkOrdersByJobId/{userId}/{oldJob}", new { }).AsArray();
         }
 
         /// <summary>
