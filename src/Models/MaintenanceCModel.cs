@@ -1571,7 +1571,7 @@ namespace SelreNor.WebAPI.Models
                             moa.ModifyDate,
                             moa.CounterFlag,
                             moa.MaintenanceTaskNote
-                        }).AsEnumerable().Select(x =>
+                        }).ToList().Select(x =>
                       new MaintenanceAssignment()
                       {
                           ID = x.ID,
