@@ -1059,7 +1059,7 @@ namespace SelreNor.WebAPI.Controllers
                 stype = conlist[2];
                 contact = conlist[0];
             }
-            int stageid = contact == "null" ? 3 : Convert.ToInt32(contact);
+            int stageid = contact == "null" || contact == undefined ? 3 : Convert.ToInt32(contact);
             int tdid = objectdata == "null" ? 0 : Convert.ToInt32(objectdata);
             if (contact == null && value == null && objectdata == null)
             {

@@ -275,7 +275,7 @@ namespace SelreNor.WebAPI.Models
                     {
                         tSheetDaily.EndTime = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
                         DateTime EndTime = DateTime.Parse(tSheetDaily.EndTime + "");
-                        var WorkTime = EndTime.Subtract(DateTime.Parse("" + timesheetDaily.StartTime));
+                        var WorkTime = EndTime.Subtract(DateTime.Parse("" + timesheetDaily.StartTime)) - TimeSpan.Parse(timesheetDaily.TotalBreakTime ?? "0");
                         timesheetDaily.EndLat = tSheetDaily.EndLat;
                         timesheetDaily.EndLong = tSheetDaily.EndLong;
                         timesheetDaily.EndTime = tSheetDaily.EndTime;
