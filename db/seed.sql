@@ -1,6 +1,6 @@
--- The rows the code relies on: the roles of Common.Roles, the activity categories of
--- Common.ActivityCategories (same IDs), the division "All" (ID 1, which DivisionCModel and
--- TimesheetCModel treat as every division), and a few countries and states.
+-- The rows the code relies on: the roles of Common.Roles and their access rows, the activity
+-- categories of Common.ActivityCategories (same IDs), the division "All" (ID 1, which DivisionCModel
+-- and TimesheetCModel treat as every division), and a few countries and states.
 
 INSERT INTO "Role" ("ID", "Title", "Description") VALUES
     (1, 'Manager', 'Manager'),
@@ -35,6 +35,13 @@ INSERT INTO "ActivityCategory" ("ID", "CategoryTitle", "DescriptionFormat") VALU
     (21, 'WorkederDecline', '{0}'),
     (22, 'WorkorderSended', '{0}'),
     (23, 'TimesheetEdited', '{0}');
+
+-- The access rows of each role (RoleCModel.getUserAccessRole): one per module that the
+-- controller's regions name, every right granted, as the code sets no rights of its own.
+INSERT INTO "AccessRole" ("RoleID", "ModuleName", "ViewAccess", "AddAccess", "EditAccess", "SyncAccess")
+SELECT r."ID", m, true, true, true, true FROM "Role" r, unnest(ARRAY['EmployeeDetail', 'Role', 'Country', 'Job',
+    'WorkOrder', 'WorkOrderAssignment', 'Activity', 'SchedularQueue', 'Import', 'Maintenance', 'MaintenanceAssignment',
+    'Timesheet', 'Division', 'ChecklistForm', 'ChecklistDocument', 'Notification']) m ORDER BY r."ID";
 
 INSERT INTO "Division" ("ID", "OldDivisionID", "Name", "Abbreviation") VALUES (1, 0, 'All', 'ALL');
 
