@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts the service on 127.0.0.1 (`scripts/start.sh`) or stops it (`scripts/start.sh stop`):
 # PostgreSQL on 55432 with db/ loaded, the SMTP stand-in on 2525 (mail goes to .run/mail.log),
+# the SMS and push stand-in on 8090 (messages go to .run/messages.log),
 # fastcgi-mono-server4 on 9001 serving src/, and nginx on 8080 in front of it.
 # Everything the run leaves behind stays in .run/.
 set -e
@@ -11,7 +12,7 @@ PGPORT=55432
 
 stop() {
     [ -f "$RUN/nginx.pid" ] && nginx -c "$RUN/nginx.conf" -p "$RUN/" -s stop 2>/dev/null || true
-    for name in fastcgi smtp; do
+    for name in fastcgi smtp messaging; do
         [ -f "$RUN/$name.pid" ] && kill "$(cat "$RUN/$name.pid")" 2>/dev/null || true
         rm -f "$RUN/$name.pid"
     done
@@ -50,6 +51,8 @@ done
 
 python3 -W ignore -u -m smtpd -n -c DebuggingServer 127.0.0.1:2525 >>"$RUN/mail.log" 2>&1 &
 echo $! >"$RUN/smtp.pid"
+python3 "$ROOT/stubs/messaging.py" 8090 "$RUN/messages.log" >>"$RUN/messaging.log" 2>&1 &
+echo $! >"$RUN/messaging.pid"
 
 # Common.GetCurrentAESTDateTime asks for the Windows name of Sydney's zone.
 for f in /usr/share/zoneinfo/*; do ln -sfn "$f" "$RUN/zoneinfo/"; done

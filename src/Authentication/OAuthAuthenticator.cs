@@ -16,7 +16,7 @@ namespace SelreNor.WebAPI.Authentication
         public async Task<TelstraToken> GetSMSAccessToken()
         {
             TelstraToken Token = new TelstraToken();
-            string AccessUrl = "https://tapi.telstra.com/v2/oauth/token";
+            string AccessUrl = System.Configuration.ConfigurationManager.AppSettings["SMSTokenURL"];
 
             HttpClient authClient = new HttpClient();
 
@@ -74,7 +74,7 @@ namespace SelreNor.WebAPI.Authentication
 
                 try
                 {
-                    var dd = authClient.UploadData("https://tapi.telstra.com/v2/messages/provisioning/subscriptions", "POST", System.Text.Encoding.Default.GetBytes(data));
+                    var dd = authClient.UploadData(System.Configuration.ConfigurationManager.AppSettings["SMSProvisioningURL"], "POST", System.Text.Encoding.Default.GetBytes(data));
                     string resultString = System.Text.Encoding.Default.GetString(dd);
                     var jObj = JObject.Parse(resultString);
                     MobileNo = jObj["destinationAddress"].ToString();
@@ -107,7 +107,7 @@ namespace SelreNor.WebAPI.Authentication
 
                 try
                 {
-                    var dd = authClient.UploadData("https://tapi.telstra.com/v2/messages/sms", "POST", System.Text.Encoding.Default.GetBytes(data));
+                    var dd = authClient.UploadData(System.Configuration.ConfigurationManager.AppSettings["SMSSendURL"], "POST", System.Text.Encoding.Default.GetBytes(data));
                     string resultString = System.Text.Encoding.Default.GetString(dd);
                     var jObj = JObject.Parse(resultString);
                     if (jObj["messages"] != null)

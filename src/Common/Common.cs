@@ -94,7 +94,7 @@ namespace SelreNor.WebAPI.Common
                 string SENDER_ID = "YOUR_FCM_SENDER_ID";
 
                 WebRequest tRequest;
-                tRequest = WebRequest.Create("https://fcm.googleapis.com/fcm/send");
+                tRequest = WebRequest.Create(System.Web.Configuration.WebConfigurationManager.AppSettings["FCMSendURL"]);
                 tRequest.Method = "post";
                 tRequest.ContentType = "application/json";
                 var objNotification = new
