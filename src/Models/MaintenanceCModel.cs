@@ -955,51 +955,9 @@ namespace SelreNor.WebAPI.Models
         {
             try
             {
-                return
-                       (from moa in frontDB.MaintenanceAssignments
-                        join usr in frontDB.EmployeeDetails
-                        on moa.UserId equals usr.ID
-                        where moa.UserId == userID && moa.IsDeleted == false
-                        select new
-                        {
-                            moa.ID,
-                            moa.UserId,
-                            moa.WorkOrderId,
-                            moa.Description,
-                            moa.RateType,
-                            moa.Rate,
-                            moa.FromDate,
-                            moa.ToDate,
-                            usr.Firstname,
-                            usr.Lastname,
-                            moa.SendDateTime,
-                            moa.MaintenanceStatus,
-                            moa.IsDeleted,
-                            moa.MaintenanceID,
-                            moa.CreatedDate,
-                            moa.ModifyDate,
-                            moa.CounterFlag
-                        }).AsEnumerable().Select(x =>
-                      new MaintenanceAssignment()
-                      {
-                          ID = x.ID,
-                          UserId = x.UserId,
-                          WorkOrderId = x.WorkOrderId,
-                          Description = x.Description,
-                          RateType = x.RateType,
-                          Rate = x.Rate,
-                          FromDate = x.FromDate,
-                          ToDate = x.ToDate,
-                          UserName = x.Firstname + " " + x.Lastname,
-                          SendDateTime = x.SendDateTime,
-                          MaintenanceStatus = x.MaintenanceStatus,
-                          IsDeleted = x.IsDeleted,
-                          MaintenanceID = x.MaintenanceID,
-                          CreatedDate = x.CreatedDate,
-                          ModifyDate = x.ModifyDate,
-                          CounterFlag = x.CounterFlag
-                      }).ToList();
-
+                // Read as getMaintenanceAssignment reads them, maintenance by maintenance.
+                var maintenanceIDs = frontDB.MaintenanceAssignments.Where(moa => moa.UserId == userID && moa.IsDeleted == false).Select(moa => moa.MaintenanceID).Distinct().ToList();
+                return maintenanceIDs.SelectMany(id => getMaintenanceAssignment(id)).Where(moa => moa.UserId == userID && moa.IsDeleted == false).ToList();
             }
             catch (Exception ex)
             {
