@@ -10,31 +10,32 @@ INSERT INTO "Role" ("ID", "Title", "Description") VALUES
     (5, 'Worker (Factory)', 'Worker (Factory)'),
     (6, 'System Admin', 'System Admin');
 
--- DescriptionFormat holds the text of the activity; {0} stands for the row's own description.
+-- DescriptionFormat is the activity's sentence: ActivityCModel fills $$username$$ (who the row is about),
+-- $$managername$$, $$WONumber$$ and, for a document, $$documentname$$.
 INSERT INTO "ActivityCategory" ("ID", "CategoryTitle", "DescriptionFormat") VALUES
-    (1, 'WorkorderAssigned', '{0}'),
-    (2, 'WorkorderUnassigned', '{0}'),
-    (3, 'WorkOrderUserStared', '{0}'),
-    (4, 'WorkOrderUserStoped', '{0}'),
-    (5, 'WorkOrderUserCompleted', '{0}'),
-    (6, 'WorkOrderUserAccpted', '{0}'),
-    (7, 'WorkOrderUserRejected', '{0}'),
-    (8, 'MaintenanceActSubmitted', '{0}'),
-    (9, 'MaintenanceActApproved', '{0}'),
-    (10, 'MaintenanceActRejected', '{0}'),
-    (11, 'MaintenanceActAssigned', '{0}'),
-    (12, 'MaintenanceUsrAccpted', '{0}'),
-    (13, 'MaintenanceUsrRejected', '{0}'),
-    (14, 'MaintenanceClose', '{0}'),
-    (15, 'ChecklistSubmitted', '{0}'),
-    (16, 'ChecklistAccpted', '{0}'),
-    (17, 'ChecklistRejected', '{0}'),
-    (18, 'DocumentUpload', '{0}'),
-    (19, 'TimesheetRejected', '{0}'),
-    (20, 'TimesheetApproved', '{0}'),
-    (21, 'WorkederDecline', '{0}'),
-    (22, 'WorkorderSended', '{0}'),
-    (23, 'TimesheetEdited', '{0}');
+    (1, 'WorkorderAssigned', '$$WONumber$$ assigned to $$username$$'),
+    (2, 'WorkorderUnassigned', '$$WONumber$$ unassigned from $$username$$'),
+    (3, 'WorkOrderUserStared', '$$username$$ started $$WONumber$$'),
+    (4, 'WorkOrderUserStoped', '$$username$$ stopped $$WONumber$$'),
+    (5, 'WorkOrderUserCompleted', '$$username$$ completed $$WONumber$$'),
+    (6, 'WorkOrderUserAccpted', '$$username$$ accepted $$WONumber$$'),
+    (7, 'WorkOrderUserRejected', '$$username$$ rejected $$WONumber$$'),
+    (8, 'MaintenanceActSubmitted', '$$username$$ submitted maintenance on $$WONumber$$'),
+    (9, 'MaintenanceActApproved', 'Maintenance of $$username$$ on $$WONumber$$ approved'),
+    (10, 'MaintenanceActRejected', 'Maintenance of $$username$$ on $$WONumber$$ rejected'),
+    (11, 'MaintenanceActAssigned', 'Maintenance on $$WONumber$$ assigned to $$username$$'),
+    (12, 'MaintenanceUsrAccpted', '$$username$$ accepted maintenance on $$WONumber$$'),
+    (13, 'MaintenanceUsrRejected', '$$username$$ rejected maintenance on $$WONumber$$'),
+    (14, 'MaintenanceClose', 'Maintenance on $$WONumber$$ closed by $$username$$'),
+    (15, 'ChecklistSubmitted', '$$username$$ submitted a checklist on $$WONumber$$'),
+    (16, 'ChecklistAccpted', 'Checklist of $$username$$ on $$WONumber$$ accepted'),
+    (17, 'ChecklistRejected', 'Checklist of $$username$$ on $$WONumber$$ rejected'),
+    (18, 'DocumentUpload', '$$username$$ uploaded $$documentname$$ to $$WONumber$$'),
+    (19, 'TimesheetRejected', '$$username$$ rejected a timesheet on $$WONumber$$'),
+    (20, 'TimesheetApproved', '$$username$$ approved a timesheet on $$WONumber$$'),
+    (21, 'WorkederDecline', '$$username$$ declined $$WONumber$$'),
+    (22, 'WorkorderSended', 'Request for $$WONumber$$ sent to $$username$$'),
+    (23, 'TimesheetEdited', '$$username$$ edited a timesheet on $$WONumber$$');
 
 -- The access rows of each role (RoleCModel.getUserAccessRole): one per module that the
 -- controller's regions name, every right granted, as the code sets no rights of its own.

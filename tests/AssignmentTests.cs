@@ -48,6 +48,13 @@ namespace SelreNor.WebAPI.Tests
             return Api.Get("GetActivityTracker/" + o.No).AsArray().Where(t => (string)t["UserName"] == name).Select(t => (int)t["CategoryID"]).ToArray();
         }
 
+        private static string[] Sentences(Order o) => Api.Get("GetActivityTracker/" + o.No).AsArray().Select(t => (string)t["DescriptionFormat"]).ToArray();
+
+        private static bool SendRequests(Order o, params int[] workers) =>
+            Api.Post("SendEmailWorkOrderAssignment", workers.Select(w => new { UserId = w, WorkOrderId = o.Id, Description = "Fit cabinets", FromDate = new DateTime(2030, 1, 7, 8, 0, 0), ToDate = new DateTime(2030, 1, 7, 16, 0, 0) })).GetValue<bool>();
+
+        private static bool[] Stamped(Order o) => new[] { o.Worker1, o.Worker2 }.Select(w => Assignments(o).Single(a => (int)a["UserId"] == w)["SendDateTime"] != null).ToArray();
+
         /// <summary>The one message the SMTP stand-in took that holds the text given.</summary>
         private static string Message(string containing) =>
             Api.Mail(containing).Split("---------- MESSAGE FOLLOWS ----------").Single(m => m.Contains(containing));
@@ -142,8 +149,8 @@ namespace SelreNor.WebAPI.Tests
             var o = NewOrder();
             Assign(o, o.Worker1);
             Assign(o, o.Worker2);
-            var list = new[] { o.Worker1, o.Worker2 }.Select(w => new { UserId = w, WorkOrderId = o.Id, Description = "Fit cabinets", FromDate = new DateTime(2030, 1, 7, 8, 0, 0), ToDate = new DateTime(2030, 1, 7, 16, 0, 0) });
-            Assert.True(Api.Post("SendEmailWorkOrderAssignment", list).GetValue<bool>());
+            Assert.True(SendRequests(o, o.Worker1, o.Worker2));
+            Assert.Equal(new[] { true, true }, Stamped(o));
 
             foreach (int worker in new[] { o.Worker1, o.Worker2 })
             {
@@ -154,7 +161,16 @@ namespace SelreNor.WebAPI.Tests
                 Assert.Contains("Pat Manager", mail);
                 Assert.DoesNotContain("$$", mail);
                 Assert.Equal(new[] { 1, 22 }, Trail(o, worker));
+                Assert.Contains($"{o.No} assigned to {Name(worker)}", Sentences(o));
+                Assert.Contains($"Request for {o.No} sent to {Name(worker)}", Sentences(o));
             }
+
+            // One worker's request of several stamps that worker's assignment only.
+            var other = NewOrder();
+            Assign(other, other.Worker1);
+            Assign(other, other.Worker2);
+            Assert.True(SendRequests(other, other.Worker2));
+            Assert.Equal(new[] { false, true }, Stamped(other));
         }
 
         [Fact]
@@ -162,16 +178,21 @@ namespace SelreNor.WebAPI.Tests
         {
             var o = NewOrder();
             Assert.True(Upload(o, o.No, "plan.txt"));
+            Assert.True(Upload(o, o.No, "notes.txt"));
 
-            var doc = Api.Get("GetWorkOrderDocuments/" + o.Id).AsArray().Single();
+            var docs = Api.Get("GetWorkOrderDocuments/" + o.Id).AsArray();
+            var doc = docs.Single(d => ((string)d["FileName"]).StartsWith("plan_"));
             string name = (string)doc["FileName"], file = Path.Combine(Api.Root, "src", "Content", "WorkOrderDocs", o.No, name);
             Assert.StartsWith("plan_", name);
             Assert.Equal("plan", File.ReadAllText(file));
             Assert.EndsWith($"/WorkOrderDocs/{o.No}/{name}", (string)doc["FilePath"]);
-            var logged = Api.Get("GetActivityTrackerDocument/" + o.No).AsArray().Single();
-            Assert.Equal((18, Name(o.Worker1)), ((int)logged["CategoryID"], (string)logged["UserName"]));
+            // The document trail names each upload.
+            Assert.Equal(docs.Select(d => $"{Name(o.Worker1)} uploaded {d["FileName"]} to {o.No}").OrderBy(t => t),
+                Api.Get("GetActivityTrackerDocument/" + o.No).AsArray().Select(t => (string)t["DescriptionFormat"]).OrderBy(t => t));
 
-            Assert.True(Api.Post($"DeleteWorkOrderDocuments/{doc["ID"]}/{o.No}/{name}").GetValue<bool>());
+            // A second delete of the same document, once its folder is gone, answers true as well.
+            foreach (var d in docs.Append(doc))
+                Assert.True(Api.Post($"DeleteWorkOrderDocuments/{d["ID"]}/{o.No}/{d["FileName"]}").GetValue<bool>());
             Assert.Empty(Api.Get("GetWorkOrderDocuments/" + o.Id).AsArray());
             Assert.False(Directory.Exists(Path.GetDirectoryName(file)));
         }

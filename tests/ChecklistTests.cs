@@ -203,6 +203,9 @@ namespace SelreNor.WebAPI.Tests
             Assert.Equal((string)worker["Firstname"] + " Tester", (string)listed["UserName"]);
             Assert.Equal("Submitted", (string)listed["Status"]);
             Assert.NotNull(listed["SubmitedDate"]);
+            // A work order ID past 32767 is taken as it is: nothing submitted there, the active form tied.
+            Assert.Empty(Api.Get("GetChecklistFormWorkOrderAssignment/99999").AsArray());
+            Assert.Contains(FormsForWODone(99999), f => (int)f["ID"] == id);
         }
 
         [Fact]

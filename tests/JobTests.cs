@@ -72,6 +72,8 @@ namespace SelreNor.WebAPI.Tests
             Assert.Equal(new[] { d.OldJobs[2], d.OldJobs[1], d.OldJobs[0] }, Old(Jobs(d.AdminId, new { })));
             Assert.Equal(new[] { d.OldJobs[1], d.OldJobs[0] }, Old(Jobs(d.OfficeId, new { })));
             Assert.Equal(new[] { d.OldJobs[2] }, Old(Jobs(d.AdminId, new { DivisionID = d.DivisionB })));
+            // Division 1, "All", filters nothing.
+            Assert.Equal(new[] { d.OldJobs[2], d.OldJobs[1], d.OldJobs[0] }, Old(Jobs(d.AdminId, new { DivisionID = 1 })));
             Assert.Equal(new[] { d.OldJobs[1] }, Old(Jobs(d.AdminId, new { Client = d.Clients[1] })));
             Assert.Equal(new[] { d.OldJobs[1] }, Old(Jobs(d.AdminId, new { Status = d.Statuses[1] })));
             Assert.Equal(new[] { d.OldJobs[2] }, Old(Jobs(d.AdminId, new { jobDate = new DateTime(2001, 1, 3) })));

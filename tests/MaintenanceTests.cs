@@ -154,6 +154,8 @@ namespace SelreNor.WebAPI.Tests
             var list = Api.Get("GetMaintenanceAssignment/" + mt);
             Assert.Equal(new[] { first, second }, Ids(list).OrderBy(i => i));
             Assert.Contains(second, Ids(Api.Get("GetMaintenanceAssignmentForUser/" + s.Worker2["ID"])));
+            var note = Api.Get("GetNotification/" + s.Worker2["ID"]).AsArray().Single(n => (string)n["NotificationType"] == "Maintenance" && (int)n["RecordID"] == second);
+            Assert.Equal(((string)wo["WorkOrderNo"], (long)wo["ID"]), ((string)note["WorkOrderNo"], (long)note["MasterId"]));
 
             Assert.True(PostBool("SendEmailMaintenanceAssignment", list));
             foreach (var (worker, text) in new[] { (s.Worker1, description + "!"), (s.Worker2, description) })
@@ -182,6 +184,23 @@ namespace SelreNor.WebAPI.Tests
 
             Assert.Equal(new[] { "Completed", "Declined" }, Api.Get("GetMaintenanceAssignment/" + mt).AsArray().OrderBy(a => (int)a["ID"]).Select(a => (string)a["MaintenanceStatus"]));
             Assert.False(PostBool("UpdateMaintenanceStatusforApp/0/Accepted"));
+            // The completion's row has no category; the rest of the work order's trail stays.
+            Assert.Contains($"Maintenance on {wo["WorkOrderNo"]} assigned to {Name(s.Worker1)}", Api.Get("GetActivityTracker/" + wo["WorkOrderNo"]).AsArray().Select(t => (string)t["DescriptionFormat"]));
+        }
+
+        [Fact]
+        public void SendingOneWorkersRequestStampsTheirAssignmentOnly()
+        {
+            var s = Shared.Value;
+            var wo = Api.ImportJob(s.Admin, Api.Unique("WO-"))[0];
+            int mt = Raise(wo, s.Admin), first = Assign(wo, mt, s.Worker1), second = Assign(wo, mt, s.Worker2);
+            var list = Api.Get("GetMaintenanceAssignment/" + mt).AsArray();
+            bool[] Stamped() => new[] { first, second }.Select(id => Api.Get("GetMaintenanceAssignment/" + mt).AsArray().Single(a => (int)a["ID"] == id)["SendDateTime"] != null).ToArray();
+
+            Assert.True(PostBool("SendEmailMaintenanceAssignment", list.Where(a => (int)a["ID"] == second)));
+            Assert.Equal(new[] { false, true }, Stamped());
+            Assert.True(PostBool("SendEmailMaintenanceAssignment", list));
+            Assert.Equal(new[] { true, true }, Stamped());
         }
 
         [Fact]
@@ -205,6 +224,8 @@ namespace SelreNor.WebAPI.Tests
             Assert.True(PostBool($"RemoveMaintenanceDocument/{doc["ID"]}/{no}/{name}"));
             Assert.Empty(Api.Get("GetMaintenanceDocument/" + mt).AsArray());
             Assert.False(File.Exists(file));
+            // A second remove, once the folder is gone, answers true as well.
+            Assert.True(PostBool($"RemoveMaintenanceDocument/{doc["ID"]}/{no}/{name}"));
         }
 
         [Fact]

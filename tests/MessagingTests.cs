@@ -20,6 +20,8 @@ namespace SelreNor.WebAPI.Tests
             return lines.Select(l => JsonNode.Parse(l)).Where(m => (string)m["kind"] == kind && ((string)m["text"] ?? "").Contains(containing)).ToArray();
         }
 
+        private static string Name(int userId) => (string)Api.Get("GetUserById/" + userId)["Firstname"] + " Tester";
+
         private static (int Manager, JsonNode Worker, string Token, JsonNode Other, JsonNode Wo) Scene()
         {
             int manager = (int)Api.CreateUser(1)["ID"];
@@ -42,6 +44,7 @@ namespace SelreNor.WebAPI.Tests
             var push = Assert.Single(pushes);
             Assert.Equal(s.Token, (string)push["to"]);
             Assert.Equal("Work Order Assigned", (string)push["title"]);
+            Assert.Equal($"{Name(s.Manager)} assigned {s.Wo["WorkOrderNo"]} Work Order to {Name((int)s.Worker["ID"])}", (string)push["text"]);
         }
 
         [Fact]
@@ -49,11 +52,14 @@ namespace SelreNor.WebAPI.Tests
         {
             var s = Scene();
             int mt = (int)Api.Post("CreateMaintenance", new { WorkOrderId = (long)s.Wo["ID"], WorkOrderNo = (string)s.Wo["WorkOrderNo"], MaintenanceTypeId = 1, MaintenancePartTypeId = 1, Status = "Pending", UserID = s.Manager, Description = "Leak" });
-            Assert.Equal("Ok", (string)Api.Post("CreateMaintenanceAssignment", new { UserId = (int)s.Worker["ID"], WorkOrderId = (long)s.Wo["ID"], MaintenanceID = mt, FromDate = From, ToDate = From.AddHours(4), MaintenanceStatus = "Pending", AssignBy = s.Manager }));
+            // The assigner here is created after the worker.
+            int assigner = (int)Api.CreateUser(2)["ID"];
+            Assert.Equal("Ok", (string)Api.Post("CreateMaintenanceAssignment", new { UserId = (int)s.Worker["ID"], WorkOrderId = (long)s.Wo["ID"], MaintenanceID = mt, FromDate = From, ToDate = From.AddHours(4), MaintenanceStatus = "Pending", AssignBy = assigner }));
 
             var push = Assert.Single(Messages("push", (string)s.Wo["WorkOrderNo"] + " Maintenance"));
             Assert.Equal(s.Token, (string)push["to"]);
             Assert.Equal("Maintenance Assigned", (string)push["title"]);
+            Assert.Equal($"{Name(assigner)} assigned {s.Wo["WorkOrderNo"]} Maintenance to {Name((int)s.Worker["ID"])}", (string)push["text"]);
         }
 
         [Fact]

@@ -118,6 +118,11 @@ namespace SelreNor.WebAPI.Tests
             Ok($"UpdateTimesheetDaily/{ass},undefined-45", new { ID = id2 });
             Assert.Equal(("03:15:00", "01:15:00"), ((string)Sheet(user, id1)["TotalWorkTime"], (string)Sheet(user, id1)["TotalBreakTime"]));
             Assert.Equal("01:15:00", (string)Sheet(user, id2)["TotalWorkTime"]);
+            // A blank break keeps the stored one, and a day without one counts none.
+            Ok($"UpdateTimesheetDaily/{ass},", new { ID = id1, StartTime = Today.AddHours(1) });
+            Ok($"UpdateTimesheetDaily/{ass},", new { ID = id3, StartTime = Today.AddHours(8.5) });
+            Assert.Equal(("02:45:00", "01:15:00"), ((string)Sheet(user, id1)["TotalWorkTime"], (string)Sheet(user, id1)["TotalBreakTime"]));
+            Assert.Equal(("01:30:00", "00:00:00"), ((string)Sheet(user, id3)["TotalWorkTime"], (string)Sheet(user, id3)["TotalBreakTime"]));
 
             Ok($"ApproveRejectTimesheet/{id1},{id2}", new { ApprovedStatus = 1, ApprovedBy = Admin });
             Ok($"ApproveRejectTimesheet/{id3}", new { ApprovedStatus = 2, ApprovedBy = Admin });

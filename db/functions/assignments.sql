@@ -19,8 +19,8 @@ LANGUAGE sql STABLE AS $$
     ORDER BY a."FromDate", a."ID";
 $$;
 
--- The activity trail of the work orders of that number, in time order. DescriptionFormat is the
--- category's, with {0} the row's own description; UserName is who the row is about, ManagerName
+-- The activity trail of the work orders of that number, in time order, of the rows that have a
+-- category. DescriptionFormat is the category's; UserName is who the row is about, ManagerName
 -- the work order's project manager (the employee whose OldEmpId is its ProjectManagerID, else the
 -- name the accounting system gave).
 CREATE OR REPLACE FUNCTION "sp_GetActivityTracker"(p_WorkOrderNo text)
@@ -29,14 +29,14 @@ RETURNS TABLE ("ID" integer, "ActivityCatID" integer, "Desription" text, "Workor
     "UserName" text, "ManagerName" text, "WorkOrderNo" text)
 LANGUAGE sql STABLE AS $$
     SELECT t."ID", t."ActivityCatID", t."Desription", t."WorkorderID", t."UserID", t."TrackDatetime", c."ID",
-        replace(coalesce(c."DescriptionFormat", '{0}'), '{0}', coalesce(t."Desription", '')), c."CategoryTitle",
+        c."DescriptionFormat", c."CategoryTitle",
         concat_ws(' ', u."Firstname", u."Lastname"),
         coalesce((SELECT concat_ws(' ', m."Firstname", m."Lastname") FROM "EmployeeDetail" m
             WHERE m."OldEmpId" = w."ProjectManagerID" ORDER BY m."ID" LIMIT 1), w."ProjectManager"),
         w."WorkOrderNo"
     FROM "ActivityTracker" t
     JOIN "WorkOrder" w ON w."ID" = t."WorkorderID"
-    LEFT JOIN "ActivityCategory" c ON c."ID" = t."ActivityCatID"
+    JOIN "ActivityCategory" c ON c."ID" = t."ActivityCatID"
     LEFT JOIN "EmployeeDetail" u ON u."ID" = t."UserID"
     WHERE w."WorkOrderNo" = p_WorkOrderNo
     ORDER BY t."TrackDatetime", t."ID";
@@ -66,13 +66,14 @@ RETURNS TABLE ("ID" integer, "NotificationType" text, "NotificationDate" timesta
     "IsView" boolean, "Description" text, "UserId" integer, "WorkOrderNo" text, "MasterId" bigint, "DisplayOrder" integer)
 LANGUAGE sql STABLE AS $$
     SELECT n."ID", n."NotificationType", n."NotificationDate", n."RecordID", n."IsView", n."Description", n."UserId",
-        coalesce(a."WorkOrderNo", m."WorkOrderNo", ma."WorkOrderNo"), coalesce(a."WorkOrderId", m."WorkOrderId", ma."WorkOrderId", 0),
+        coalesce(a."WorkOrderNo", m."WorkOrderNo", mw."WorkOrderNo"), coalesce(a."WorkOrderId", m."WorkOrderId", ma."WorkOrderId", 0),
         (row_number() OVER (ORDER BY n."IsView", n."NotificationDate" DESC, n."ID" DESC))::integer
     FROM "Notification" n
     LEFT JOIN "WorkOrderAssignment" a ON n."NotificationType" = 'WorkOrder' AND a."ID" = n."RecordID"
     LEFT JOIN "Maintenance" m ON n."NotificationType" = 'Maintenance' AND n."Description" = 'Maintenance Created' AND m."ID" = n."RecordID"
     LEFT JOIN "MaintenanceAssignment" ma ON n."NotificationType" = 'Maintenance' AND n."Description" IS DISTINCT FROM 'Maintenance Created'
         AND ma."ID" = n."RecordID"
+    LEFT JOIN "WorkOrder" mw ON mw."ID" = ma."WorkOrderId"
     WHERE n."UserId" = p_UserID
     ORDER BY 10;
 $$;

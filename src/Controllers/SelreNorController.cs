@@ -396,7 +396,7 @@ namespace SelreNor.WebAPI.Controllers
                     File.Delete(filepath);
                 }
                 string dirPath = HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["WorkOrderDocs"]) + value;
-                var finfo = !Directory.EnumerateFiles(dirPath).Any();
+                var finfo = Directory.Exists(dirPath) && !Directory.EnumerateFiles(dirPath).Any();
                 if (finfo)
                 {
                     if (Directory.Exists(dirPath))
@@ -817,7 +817,7 @@ namespace SelreNor.WebAPI.Controllers
                     File.Delete(filepath);
                 }
                 string dirPath = HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["MaintenanceDocs"]) + value;
-                var finfo = !Directory.EnumerateFiles(dirPath).Any();
+                var finfo = Directory.Exists(dirPath) && !Directory.EnumerateFiles(dirPath).Any();
                 if (finfo)
                 {
                     if (Directory.Exists(dirPath))
@@ -1267,7 +1267,7 @@ namespace SelreNor.WebAPI.Controllers
         [HttpGet]
         public List<sp_GetChecklistFormWorkOrderAssignment_Result> GetChecklistFormWorkOrderAssignment(string contact)
         {
-            List<sp_GetChecklistFormWorkOrderAssignment_Result> res = checklistFormCModel.getChecklistFormWorkOrderAssignment(Convert.ToInt16(contact));
+            List<sp_GetChecklistFormWorkOrderAssignment_Result> res = checklistFormCModel.getChecklistFormWorkOrderAssignment(Convert.ToInt64(contact));
             return res;
         }
 
@@ -1281,7 +1281,7 @@ namespace SelreNor.WebAPI.Controllers
         [HttpGet]
         public List<sp_GetChecklistFormForWODone_Result> GetChecklistFormForWODone(string contact)
         {
-            List<sp_GetChecklistFormForWODone_Result> res = checklistFormCModel.getChecklistFormForWODone(Convert.ToInt16(contact));
+            List<sp_GetChecklistFormForWODone_Result> res = checklistFormCModel.getChecklistFormForWODone(Convert.ToInt64(contact));
             return res;
         }
 

@@ -134,7 +134,7 @@ namespace SelreNor.WebAPI.Models
                 {
                     jobs = jobs.Where(job => job.DivisionId == user.DivisionId);
                 }
-                if (jobFilter.DivisionID > 0)
+                if (jobFilter.DivisionID > (int)Common.Common.DivisionFilter.All)
                 {
                     jobs = jobs.Where(job => job.DivisionId == jobFilter.DivisionID);
                 }

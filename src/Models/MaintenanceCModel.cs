@@ -829,6 +829,7 @@ namespace SelreNor.WebAPI.Models
                         var userDetail = (from usr in frontDB.EmployeeDetails
                                           join emp in frontDB.EmployeeDetails on usr.ID equals emp.ID
                                           where usr.ID == mAsmt.UserId || emp.ID == mAsmt.AssignBy
+                                          orderby emp.ID != mAsmt.AssignBy
                                           select new
                                           {
                                               uFirstname = usr.Firstname,
@@ -846,9 +847,8 @@ namespace SelreNor.WebAPI.Models
                         {
                             foreach (UserDevice ud in getUserDevice)
                             {
-                                // The message takes the manager name from the first row and the
-                                // staff name from the second row of userDetail, so it relies on
-                                // the order the join returns its rows.
+                                // The message takes the manager name from the first row, the
+                                // assigner's, and the staff name from the second row of userDetail.
                                 string msgbody = userDetail[0].ManagerName + " assigned " + WoDetail.WorkOrderNo + " Maintenance to " + userDetail[1].UserName;
                                 Common.Common.SendFCMNotification(ud.DeviceToken, msgbody, ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png", "Maintenance Assigned");
                             }
@@ -1128,9 +1128,7 @@ namespace SelreNor.WebAPI.Models
                                 }
                             }
 
-                            // This finds the first assignment with the same work order ID, not
-                            // necessarily the assignment in mtAst, and stamps its SendDateTime.
-                            MaintenanceAssignment mtAssignment = frontDB.MaintenanceAssignments.FirstOrDefault(ed => ed.WorkOrderId == mtAst.WorkOrderId);
+                            MaintenanceAssignment mtAssignment = frontDB.MaintenanceAssignments.FirstOrDefault(ed => ed.WorkOrderId == mtAst.WorkOrderId && ed.UserId == mtAst.UserId);
                             if (mtAssignment != null)
                             {
                                 mtAssignment.SendDateTime = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);

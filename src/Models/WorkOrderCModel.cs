@@ -246,8 +246,7 @@ namespace SelreNor.WebAPI.Models
                     if (userDev.Count > 0)
                     {
                         // The join matches each employee to itself, so the filter yields one row
-                        // for the assignee and one for the assigner; row order is whatever the
-                        // database returns and is not fixed by an ORDER BY.
+                        // for the assignee and one for the assigner, the assigner's first.
                         var FCMMessage = ((from usr in frontDB.EmployeeDetails
                                            join emp in frontDB.EmployeeDetails on usr.ID equals emp.ID
                                            select new
@@ -255,6 +254,7 @@ namespace SelreNor.WebAPI.Models
                                                usr,
                                                emp
                                            }).Where(h => h.usr.ID == workOrdAsmt.UserId || h.emp.ID == workOrdAsmt.AssignBy)
+                                            .OrderBy(h => h.emp.ID != workOrdAsmt.AssignBy)
                                             .Select(x => new {
                                                 uFirstname = x.usr.Firstname,
                                                 uLastname = x.usr.Lastname,
@@ -716,10 +716,7 @@ namespace SelreNor.WebAPI.Models
                                 }
                             }
 
-                            // This looks up the first assignment for the work order by WorkOrderId
-                            // alone, not by this user, so with several assignees the SendDateTime
-                            // may land on another user's row.
-                            WorkOrderAssignment WOrdAssignment = frontDB.WorkOrderAssignments.FirstOrDefault(ed => ed.WorkOrderId == workAst.WorkOrderId);
+                            WorkOrderAssignment WOrdAssignment = frontDB.WorkOrderAssignments.FirstOrDefault(ed => ed.WorkOrderId == workAst.WorkOrderId && ed.UserId == workAst.UserId);
                             if (WOrdAssignment != null)
                             {
                                 WOrdAssignment.SendDateTime = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
