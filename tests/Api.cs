@@ -47,6 +47,9 @@ namespace SelreNor.WebAPI.Tests
             return text.Length == 0 ? null : JsonNode.Parse(text);
         }
 
+        /// <summary>A user's name as the service writes it: first name and the test users' last name.</summary>
+        public static string Name(int userId) => (string)Get("GetUserById/" + userId)["Firstname"] + " Tester";
+
         public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         /// <summary>

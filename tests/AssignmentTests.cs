@@ -40,11 +40,9 @@ namespace SelreNor.WebAPI.Tests
 
         private static int AssignmentId(Order o, int worker) => (int)Assignments(o).Single(a => (int)a["UserId"] == worker)["ID"];
 
-        private static string Name(int userId) => (string)Api.Get("GetUserById/" + userId)["Firstname"] + " Tester";
-
         private static int[] Trail(Order o, int worker)
         {
-            string name = Name(worker);
+            string name = Api.Name(worker);
             return Api.Get("GetActivityTracker/" + o.No).AsArray().Where(t => (string)t["UserName"] == name).Select(t => (int)t["CategoryID"]).ToArray();
         }
 
@@ -53,7 +51,11 @@ namespace SelreNor.WebAPI.Tests
         private static bool SendRequests(Order o, params int[] workers) =>
             Api.Post("SendEmailWorkOrderAssignment", workers.Select(w => new { UserId = w, WorkOrderId = o.Id, Description = "Fit cabinets", FromDate = new DateTime(2030, 1, 7, 8, 0, 0), ToDate = new DateTime(2030, 1, 7, 16, 0, 0) })).GetValue<bool>();
 
-        private static bool[] Stamped(Order o) => new[] { o.Worker1, o.Worker2 }.Select(w => Assignments(o).Single(a => (int)a["UserId"] == w)["SendDateTime"] != null).ToArray();
+        private static bool[] Stamped(Order o)
+        {
+            var assignments = Assignments(o);
+            return new[] { o.Worker1, o.Worker2 }.Select(w => assignments.Single(a => (int)a["UserId"] == w)["SendDateTime"] != null).ToArray();
+        }
 
         /// <summary>The one message the SMTP stand-in took that holds the text given.</summary>
         private static string Message(string containing) =>
@@ -66,7 +68,7 @@ namespace SelreNor.WebAPI.Tests
             Assert.Equal("Ok", Assign(o, o.Worker1));
 
             var assignment = Assignments(o).Single();
-            Assert.Equal((o.Worker1, "Created", Name(o.Worker1)), ((int)assignment["UserId"], (string)assignment["WorkOrderAssignmentStatus"], (string)assignment["UserName"]));
+            Assert.Equal((o.Worker1, "Created", Api.Name(o.Worker1)), ((int)assignment["UserId"], (string)assignment["WorkOrderAssignmentStatus"], (string)assignment["UserName"]));
             Assert.True((bool)Api.Get("GetWorkOrderForCalender/" + o.Id)["IsAssigned"]);
             Assert.False((bool)Api.Post("GetJobDetails/" + o.OfficeId, new { }).AsArray().Single(j => (int)j["OldJobId"] == o.JobBookId)["IsNew"]);
             Assert.Equal(new[] { 1 }, Trail(o, o.Worker1));
@@ -96,7 +98,7 @@ namespace SelreNor.WebAPI.Tests
             // The office user of division 1 sees both, a worker only their own, a manager of no division neither.
             JsonNode[] Calendar(int userId) => Api.Get("GetWorkOrderAssignmentForCalendar/" + userId).AsArray().Where(a => (long)a["WorkOrderId"] == o.Id).ToArray();
             var seen = Calendar(o.OfficeId).Single(a => (int)a["ID"] == id);
-            Assert.Equal((o.No, o.OfficeName, Name(o.Worker1), "Fit cabinets"), ((string)seen["WorkOrderNo"], (string)seen["AssignBy"], (string)seen["Username"], (string)seen["Description"]));
+            Assert.Equal((o.No, o.OfficeName, Api.Name(o.Worker1), "Fit cabinets"), ((string)seen["WorkOrderNo"], (string)seen["AssignBy"], (string)seen["Username"], (string)seen["Description"]));
             Assert.Equal(2, Calendar(o.OfficeId).Length);
             Assert.Equal(new[] { id }, Calendar(o.Worker1).Select(a => (int)a["ID"]));
             Assert.Empty(Calendar((int)Api.CreateUser(1)["ID"]));
@@ -120,7 +122,7 @@ namespace SelreNor.WebAPI.Tests
             Assert.Equal(new[] { 1, 7 }, Trail(o, o.Worker2));
             foreach (var (worker, text, subject) in new[] { (o.Worker1, " has accepted ", "Job Accepted"), (o.Worker1, " completed ", "Job is Completed"), (o.Worker2, " has rejected ", "Job Rejected") })
             {
-                string mail = Message(Name(worker) + text + o.No);
+                string mail = Message(Api.Name(worker) + text + o.No);
                 Assert.Contains("Subject: " + subject, mail);
                 Assert.Contains("Hello " + o.OfficeName, mail);
                 Assert.DoesNotContain("$$", mail);
@@ -154,15 +156,16 @@ namespace SelreNor.WebAPI.Tests
 
             foreach (int worker in new[] { o.Worker1, o.Worker2 })
             {
-                string mail = Message($"Hello {Name(worker)}, work order {o.No}");
+                string mail = Message($"Hello {Api.Name(worker)}, work order {o.No}");
                 Assert.Contains($"Subject: {o.No} - Work Order Assignment Request", mail);
                 Assert.Contains("1 Test St,Toowoomba,QLD,4350", mail);
                 Assert.Contains("07/01/2030 08:00", mail);
                 Assert.Contains("Pat Manager", mail);
                 Assert.DoesNotContain("$$", mail);
                 Assert.Equal(new[] { 1, 22 }, Trail(o, worker));
-                Assert.Contains($"{o.No} assigned to {Name(worker)}", Sentences(o));
-                Assert.Contains($"Request for {o.No} sent to {Name(worker)}", Sentences(o));
+                var sentences = Sentences(o);
+                Assert.Contains($"{o.No} assigned to {Api.Name(worker)}", sentences);
+                Assert.Contains($"Request for {o.No} sent to {Api.Name(worker)}", sentences);
             }
 
             // One worker's request of several stamps that worker's assignment only.
@@ -187,7 +190,7 @@ namespace SelreNor.WebAPI.Tests
             Assert.Equal("plan", File.ReadAllText(file));
             Assert.EndsWith($"/WorkOrderDocs/{o.No}/{name}", (string)doc["FilePath"]);
             // The document trail names each upload.
-            Assert.Equal(docs.Select(d => $"{Name(o.Worker1)} uploaded {d["FileName"]} to {o.No}").OrderBy(t => t),
+            Assert.Equal(docs.Select(d => $"{Api.Name(o.Worker1)} uploaded {d["FileName"]} to {o.No}").OrderBy(t => t),
                 Api.Get("GetActivityTrackerDocument/" + o.No).AsArray().Select(t => (string)t["DescriptionFormat"]).OrderBy(t => t));
 
             // A second delete of the same document, once its folder is gone, answers true as well.

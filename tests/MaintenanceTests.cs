@@ -195,7 +195,11 @@ namespace SelreNor.WebAPI.Tests
             var wo = Api.ImportJob(s.Admin, Api.Unique("WO-"))[0];
             int mt = Raise(wo, s.Admin), first = Assign(wo, mt, s.Worker1), second = Assign(wo, mt, s.Worker2);
             var list = Api.Get("GetMaintenanceAssignment/" + mt).AsArray();
-            bool[] Stamped() => new[] { first, second }.Select(id => Api.Get("GetMaintenanceAssignment/" + mt).AsArray().Single(a => (int)a["ID"] == id)["SendDateTime"] != null).ToArray();
+            bool[] Stamped()
+            {
+                var assignments = Api.Get("GetMaintenanceAssignment/" + mt).AsArray();
+                return new[] { first, second }.Select(id => assignments.Single(a => (int)a["ID"] == id)["SendDateTime"] != null).ToArray();
+            }
 
             Assert.True(PostBool("SendEmailMaintenanceAssignment", list.Where(a => (int)a["ID"] == second)));
             Assert.Equal(new[] { false, true }, Stamped());

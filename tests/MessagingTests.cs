@@ -20,8 +20,6 @@ namespace SelreNor.WebAPI.Tests
             return lines.Select(l => JsonNode.Parse(l)).Where(m => (string)m["kind"] == kind && ((string)m["text"] ?? "").Contains(containing)).ToArray();
         }
 
-        private static string Name(int userId) => (string)Api.Get("GetUserById/" + userId)["Firstname"] + " Tester";
-
         private static (int Manager, JsonNode Worker, string Token, JsonNode Other, JsonNode Wo) Scene()
         {
             int manager = (int)Api.CreateUser(1)["ID"];
@@ -44,7 +42,7 @@ namespace SelreNor.WebAPI.Tests
             var push = Assert.Single(pushes);
             Assert.Equal(s.Token, (string)push["to"]);
             Assert.Equal("Work Order Assigned", (string)push["title"]);
-            Assert.Equal($"{Name(s.Manager)} assigned {s.Wo["WorkOrderNo"]} Work Order to {Name((int)s.Worker["ID"])}", (string)push["text"]);
+            Assert.Equal($"{Api.Name(s.Manager)} assigned {s.Wo["WorkOrderNo"]} Work Order to {Api.Name((int)s.Worker["ID"])}", (string)push["text"]);
         }
 
         [Fact]
@@ -59,7 +57,7 @@ namespace SelreNor.WebAPI.Tests
             var push = Assert.Single(Messages("push", (string)s.Wo["WorkOrderNo"] + " Maintenance"));
             Assert.Equal(s.Token, (string)push["to"]);
             Assert.Equal("Maintenance Assigned", (string)push["title"]);
-            Assert.Equal($"{Name(assigner)} assigned {s.Wo["WorkOrderNo"]} Maintenance to {Name((int)s.Worker["ID"])}", (string)push["text"]);
+            Assert.Equal($"{Api.Name(assigner)} assigned {s.Wo["WorkOrderNo"]} Maintenance to {Api.Name((int)s.Worker["ID"])}", (string)push["text"]);
         }
 
         [Fact]

@@ -585,10 +585,11 @@ namespace SelreNor.WebAPI.Models
                     var endTime = (tsheetDaily.EndTime == null) ? (DateTime)timesheetDaily.EndTime : (DateTime)tsheetDaily.EndTime;
 
                     var WorkTime = endTime.Subtract(startTime);
-                    var TotalWorkTime = WorkTime - ((!string.IsNullOrEmpty(tsheetDaily.TotalBreakTime)) ? TimeSpan.Parse(tsheetDaily.TotalBreakTime) : TimeSpan.Parse(timesheetDaily.TotalBreakTime ?? "0"));
+                    if (!string.IsNullOrEmpty(tsheetDaily.TotalBreakTime))
+                        timesheetDaily.TotalBreakTime = tsheetDaily.TotalBreakTime;
+                    var TotalWorkTime = WorkTime - TimeSpan.Parse(timesheetDaily.TotalBreakTime ?? "0");
                     timesheetDaily.StartTime = startTime;
                     timesheetDaily.EndTime = endTime;
-                    timesheetDaily.TotalBreakTime = string.IsNullOrEmpty(tsheetDaily.TotalBreakTime) ? timesheetDaily.TotalBreakTime : tsheetDaily.TotalBreakTime;
                     timesheetDaily.TotalWorkTime = Convert.ToString(TotalWorkTime);
                     int val = frontDB.CustomSaveChanges("Admin");
 
