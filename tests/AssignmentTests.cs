@@ -192,6 +192,8 @@ namespace SelreNor.WebAPI.Tests
             // The document trail names each upload.
             Assert.Equal(docs.Select(d => $"{Api.Name(o.Worker1)} uploaded {d["FileName"]} to {o.No}").OrderBy(t => t),
                 Api.Get("GetActivityTrackerDocument/" + o.No).AsArray().Select(t => (string)t["DescriptionFormat"]).OrderBy(t => t));
+            // So does the whole trail.
+            Assert.Equal(docs.Select(d => $"{Api.Name(o.Worker1)} uploaded {d["FileName"]} to {o.No}").OrderBy(t => t), Sentences(o).OrderBy(t => t));
 
             // A second delete of the same document, once its folder is gone, answers true as well.
             foreach (var d in docs.Append(doc))

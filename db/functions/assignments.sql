@@ -22,38 +22,40 @@ $$;
 -- The activity trail of the work orders of that number, in time order, of the rows that have a
 -- category. DescriptionFormat is the category's; UserName is who the row is about, ManagerName
 -- the work order's project manager (the employee whose OldEmpId is its ProjectManagerID, else the
--- name the accounting system gave).
-CREATE OR REPLACE FUNCTION "sp_GetActivityTracker"(p_WorkOrderNo text)
+-- name the accounting system gave). A document upload (category 18, DocumentUpload) has the file
+-- name of the upload it records, in FileName and for $$documentname$$: the latest document of that
+-- work order the same user uploaded by then (NULL, and empty in the sentence, once it is deleted).
+DROP FUNCTION IF EXISTS "sp_GetActivityTracker"(text);
+CREATE FUNCTION "sp_GetActivityTracker"(p_WorkOrderNo text)
 RETURNS TABLE ("ID" integer, "ActivityCatID" integer, "Desription" text, "WorkorderID" bigint, "UserID" integer,
     "TrackDatetime" timestamp, "CategoryID" integer, "DescriptionFormat" text, "CategoryTitle" text,
-    "UserName" text, "ManagerName" text, "WorkOrderNo" text)
-LANGUAGE sql STABLE AS $$
+    "UserName" text, "ManagerName" text, "WorkOrderNo" text, "FileName" text)
+LANGUAGE sql STABLE AS $f$
     SELECT t."ID", t."ActivityCatID", t."Desription", t."WorkorderID", t."UserID", t."TrackDatetime", c."ID",
-        c."DescriptionFormat", c."CategoryTitle",
+        replace(c."DescriptionFormat", '$$documentname$$', coalesce(d."FileName", '')), c."CategoryTitle",
         concat_ws(' ', u."Firstname", u."Lastname"),
         coalesce((SELECT concat_ws(' ', m."Firstname", m."Lastname") FROM "EmployeeDetail" m
             WHERE m."OldEmpId" = w."ProjectManagerID" ORDER BY m."ID" LIMIT 1), w."ProjectManager"),
-        w."WorkOrderNo"
+        w."WorkOrderNo", d."FileName"
     FROM "ActivityTracker" t
     JOIN "WorkOrder" w ON w."ID" = t."WorkorderID"
     JOIN "ActivityCategory" c ON c."ID" = t."ActivityCatID"
     LEFT JOIN "EmployeeDetail" u ON u."ID" = t."UserID"
+    LEFT JOIN LATERAL (SELECT d."FileName" FROM "WorkOrderDocument" d
+            WHERE t."ActivityCatID" = 18 AND d."WorkOrderId" = t."WorkorderID" AND d."UploadBy" = t."UserID"
+                AND d."UploadDate" <= t."TrackDatetime"
+            ORDER BY d."UploadDate" DESC, d."ID" DESC LIMIT 1) d ON true
     WHERE w."WorkOrderNo" = p_WorkOrderNo
     ORDER BY t."TrackDatetime", t."ID";
-$$;
+$f$;
 
--- The document uploads (category 18, DocumentUpload) of that trail, each with the file name of
--- the upload it records: the latest document of that work order the same user uploaded by then
--- (NULL once it is deleted).
+-- The document uploads of that trail, with their file names.
 CREATE OR REPLACE FUNCTION "sp_GetActivityTrackerDocument"(p_WorkOrderNo text)
 RETURNS TABLE ("ID" integer, "ActivityCatID" integer, "Desription" text, "WorkorderID" bigint, "UserID" integer,
     "TrackDatetime" timestamp, "CategoryID" integer, "DescriptionFormat" text, "CategoryTitle" text,
     "UserName" text, "ManagerName" text, "WorkOrderNo" text, "FileName" text)
 LANGUAGE sql STABLE AS $$
-    SELECT t.*, (SELECT d."FileName" FROM "WorkOrderDocument" d
-            WHERE d."WorkOrderId" = t."WorkorderID" AND d."UploadBy" = t."UserID" AND d."UploadDate" <= t."TrackDatetime"
-            ORDER BY d."UploadDate" DESC, d."ID" DESC LIMIT 1)
-    FROM "sp_GetActivityTracker"(p_WorkOrderNo) t
+    SELECT * FROM "sp_GetActivityTracker"(p_WorkOrderNo) t
     WHERE t."ActivityCatID" = 18;
 $$;
 
