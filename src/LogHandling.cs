@@ -12,6 +12,8 @@ namespace SelreNor.WebAPI
     public static class LogHandling
     {
         public static Common.Common common = new Common.Common();
+        // Requests that log in the same second write to one file, one at a time.
+        private static readonly object fileLock = new object();
         /// <summary>
         /// Builds a text block from the exception, then writes it to a file under a folder named
         /// for the current AEST date.
@@ -70,6 +72,7 @@ namespace SelreNor.WebAPI
             // share a name; errors in the same second append to one file.
             var logFileDateTIme = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("dd-MM-yyyy_hh.mm.ss");
             string pathLog = filePath + currentDateTime + "\\" + logFileDateTIme + ".txt";
+            lock (fileLock)
             using (StreamWriter writer = new StreamWriter(pathLog, true))
             {
                 writer.WriteLine(message);
@@ -106,6 +109,7 @@ namespace SelreNor.WebAPI
             }
             var logFileDateTIme = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("dd-MM-yyyy_hh.mm.ss");
             string pathLog = filePath + currentDateTime + "\\" + logFileDateTIme + ".txt";
+            lock (fileLock)
             using (StreamWriter writer = new StreamWriter(pathLog, true))
             {
                 writer.WriteLine(message);

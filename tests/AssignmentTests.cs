@@ -181,9 +181,11 @@ namespace SelreNor.WebAPI.Tests
         {
             var o = NewOrder();
             Assert.True(Upload(o, o.No, "plan.txt"));
-            Assert.True(Upload(o, o.No, "notes.txt"));
+            // Each file of one request is recorded.
+            Assert.True(Upload(o, o.No, "notes.txt", "list.txt"));
 
             var docs = Api.Get("GetWorkOrderDocuments/" + o.Id).AsArray();
+            Assert.Equal(3, docs.Count);
             var doc = docs.Single(d => ((string)d["FileName"]).StartsWith("plan_"));
             string name = (string)doc["FileName"], file = Path.Combine(Api.Root, "src", "Content", "WorkOrderDocs", o.No, name);
             Assert.StartsWith("plan_", name);
@@ -208,17 +210,19 @@ namespace SelreNor.WebAPI.Tests
             var o = NewOrder();
             Assert.False(Upload(o, "../" + o.No, "plan.txt"));
             Assert.False(Directory.Exists(Path.Combine(Api.Root, "src", "Content", o.No)));
-            Assert.False(Upload(o, o.No, null));
+            Assert.False(Upload(o, o.No));
+            // A page the web server would run is not taken.
+            Assert.False(Upload(o, o.No, "plan.aspx"));
             Assert.Empty(Api.Get("GetWorkOrderDocuments/" + o.Id).AsArray());
         }
 
-        private static bool Upload(Order o, string workOrderNo, string fileName)
+        private static bool Upload(Order o, string workOrderNo, params string[] fileNames)
         {
             var form = new MultipartFormDataContent();
             foreach (var (key, value) in new[] { ("WorkOrderId", o.Id.ToString()), ("OldWorkOrderId", o.OldId.ToString()), ("WorkOrderNo", workOrderNo), ("UploadBy", o.Worker1.ToString()) })
                 form.Add(new StringContent(value), key);
-            if (fileName != null)
-                form.Add(new ByteArrayContent("plan"u8.ToArray()), "file", fileName);
+            foreach (var fileName in fileNames)
+                form.Add(new ByteArrayContent("plan"u8.ToArray()), fileName, fileName);
             return Api.Send(new HttpRequestMessage(HttpMethod.Post, "AddWorkOrderDocuments") { Content = form }).GetValue<bool>();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
@@ -62,6 +63,8 @@ namespace SelreNor.WebAPI.Tests
             Assert.Equal(new[] { "WO-A", "WO-B", "WO-C" }, Names(workOrders, "Description"));
             Assert.Equal(d.OldJobs[0], (int)workOrders[0]["JobNumber"]);
             Assert.Equal(new[] { "WO-D" }, Names(WorkOrders(d, d.AdminId, new { }, 2), "Description"));
+            // The skipped work order's failure is in the error log.
+            Assert.Contains(Directory.GetFiles(Path.Combine(Api.Root, "src", "ErrorLog"), "*.txt", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains($"work order {d.OldWorkOrders[3]} refers to job"));
         }
 
         [Fact]

@@ -43,6 +43,11 @@ namespace SelreNor.WebAPI.Tests
             Assert.Equal(s.Token, (string)push["to"]);
             Assert.Equal("Work Order Assigned", (string)push["title"]);
             Assert.Equal($"{Api.Name(s.Manager)} assigned {s.Wo["WorkOrderNo"]} Work Order to {Api.Name((int)s.Worker["ID"])}", (string)push["text"]);
+
+            // A worker who assigns themselves is named twice.
+            var own = Api.ImportJob(s.Manager, Api.Unique("WO-"))[0];
+            Assert.Equal("Ok", (string)Api.Post("CreateWorkOrderAssignment", new { UserId = (int)s.Worker["ID"], WorkOrderId = (long)own["ID"], OldWorkOrderId = (int)own["OldWorkOrderId"], WorkOrderNo = (string)own["WorkOrderNo"], FromDate = From, ToDate = From.AddHours(8), AssignBy = (int)s.Worker["ID"] }));
+            Assert.Equal($"{Api.Name((int)s.Worker["ID"])} assigned {own["WorkOrderNo"]} Work Order to {Api.Name((int)s.Worker["ID"])}", (string)Assert.Single(Messages("push", (string)own["WorkOrderNo"]))["text"]);
         }
 
         [Fact]
@@ -58,6 +63,11 @@ namespace SelreNor.WebAPI.Tests
             Assert.Equal(s.Token, (string)push["to"]);
             Assert.Equal("Maintenance Assigned", (string)push["title"]);
             Assert.Equal($"{Api.Name(assigner)} assigned {s.Wo["WorkOrderNo"]} Maintenance to {Api.Name((int)s.Worker["ID"])}", (string)push["text"]);
+
+            // A worker who assigns themselves is named twice.
+            int own = (int)Api.Post("CreateMaintenance", new { WorkOrderId = (long)s.Wo["ID"], WorkOrderNo = (string)s.Wo["WorkOrderNo"], MaintenanceTypeId = 1, MaintenancePartTypeId = 1, Status = "Pending", UserID = s.Manager, Description = "Drip" });
+            Assert.Equal("Ok", (string)Api.Post("CreateMaintenanceAssignment", new { UserId = (int)s.Worker["ID"], WorkOrderId = (long)s.Wo["ID"], MaintenanceID = own, FromDate = From, ToDate = From.AddHours(4), MaintenanceStatus = "Pending", AssignBy = (int)s.Worker["ID"] }));
+            Assert.Contains(Messages("push", (string)s.Wo["WorkOrderNo"] + " Maintenance"), m => (string)m["text"] == $"{Api.Name((int)s.Worker["ID"])} assigned {s.Wo["WorkOrderNo"]} Maintenance to {Api.Name((int)s.Worker["ID"])}");
         }
 
         [Fact]

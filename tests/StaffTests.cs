@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -40,6 +41,7 @@ namespace SelreNor.WebAPI.Tests
             var updated = Api.Get("GetUserById/" + Id(user));
             Assert.Equal("Renamed", (string)updated["Firstname"]);
             Assert.Equal(image, (string)updated["ProfileImage"]);
+            Assert.Equal((string)user["datCommenced"], (string)updated["datCommenced"]);
 
             Assert.False(Api.Get($"CheckUserEmailExist/{email}/null").GetValue<bool>());
             Assert.True(Api.Get($"CheckUserEmailExist/{email}/{Id(user)}").GetValue<bool>());
@@ -87,6 +89,9 @@ namespace SelreNor.WebAPI.Tests
         public void ChangePasswordNeedsTheOldOne()
         {
             var user = Api.CreateUser(2, "Old1pass");
+            // Stored salted and hashed: not the password in Base64, and not alike for the same password.
+            Assert.NotEqual(Convert.ToBase64String(Encoding.UTF8.GetBytes("Old1pass")), (string)user["Password"]);
+            Assert.NotEqual((string)user["Password"], (string)Api.CreateUser(2, "Old1pass")["Password"]);
             Assert.Equal("Success", Api.Post($"ChangePasswordByUserID/{Id(user)}/Old1pass/New1pass").GetValue<string>());
             Assert.Equal("Incorrect", Api.Post($"ChangePasswordByUserID/{Id(user)}/Old1pass/Other1").GetValue<string>());
             Assert.Equal(Id(user), Id(Login((string)user["EmailAddress"], "New1pass")));
@@ -158,7 +163,7 @@ namespace SelreNor.WebAPI.Tests
         {
             int oldDivision = Api.NextOldId(), oldKnown = Api.NextOldId(), oldNew = Api.NextOldId();
             string division = Api.Unique("Staff"), known = Api.Unique("Kim"), newcomer = Api.Unique("Noel");
-            Assert.True(Api.Post("CreateUser", new { OldEmpId = oldKnown, Firstname = known, Lastname = "Sync", EmailAddress = known + "@example.com", PhoneNumber = "0400000000", IsActive = true, RoleId = 4 }).GetValue<bool>());
+            Assert.True(Api.Post("CreateUser", new { OldEmpId = oldKnown, Firstname = known, Lastname = "Sync", EmailAddress = known + "@example.com", Password = "Sync1pass", PhoneNumber = "0400000000", IsActive = true, RoleId = 4 }).GetValue<bool>());
 
             Api.Post("ImportManagerToStagEmployeeDetail", new object[]
             {
@@ -177,6 +182,7 @@ namespace SelreNor.WebAPI.Tests
             Assert.Equal("0400000000", (string)changed["edPhoneNumber"]);
             Assert.Equal(known, (string)changed["edFirstname"]);
             Assert.Equal(division, (string)changed["DivisionName"]);
+            Assert.Equal("", (string)changed["Password"]);
             var added = staged.Single(s => (int)s["OldEmpId"] == oldNew);
             Assert.Equal("New", (string)added["UserStatus"]);
             Assert.Null((int?)added["EmployeeId"]);
@@ -191,6 +197,10 @@ namespace SelreNor.WebAPI.Tests
             Assert.Equal(newcomer, (string)created["Firstname"]);
             Assert.Equal(division, (string)created["DivisionName"]);
             Assert.DoesNotContain(Api.Get("GetSyncEmployee").AsArray(), s => (int)s["OldEmpId"] == oldKnown || (int)s["OldEmpId"] == oldNew);
+
+            // A list in which no one carries divisions is staged too.
+            Api.Post("ImportManagerToStagEmployeeDetail", new object[] { new { OldEmpId = oldNew, Firstname = newcomer, Lastname = "Sync", EmailAddress = newcomer + "@example.com", PhoneNumber = "0422222222", DivisionId = oldDivision, Status = "Active" } });
+            Assert.Equal("Updated", (string)Api.Get("GetSyncEmployee").AsArray().Single(s => (int)s["OldEmpId"] == oldNew)["UserStatus"]);
         }
     }
 }

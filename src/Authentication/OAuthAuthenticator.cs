@@ -50,7 +50,7 @@ namespace SelreNor.WebAPI.Authentication
             }
             catch (Exception ex)
             {
-                
+                LogHandling.ErrorLog("GetSMSAccessToken", ex);
             }
             return Token;
         }
@@ -81,7 +81,7 @@ namespace SelreNor.WebAPI.Authentication
                 }
                 catch (Exception ex)
                 {
-
+                    LogHandling.ErrorLog("GetProvisionNumber", ex);
                 }
                 return MobileNo;
             }
@@ -117,7 +117,8 @@ namespace SelreNor.WebAPI.Authentication
                 }
                 catch (Exception ex)
                 {
-
+                    LogHandling.ErrorLog("SendSMS", ex);
+                    sMSMessage = null;
                 }
                 return sMSMessage;
             }

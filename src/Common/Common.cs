@@ -32,7 +32,8 @@ namespace SelreNor.WebAPI.Common
                     byte[] imageBytes = m.ToArray();
                     // Convert byte[] to Base64 String
                     string base64String = Convert.ToBase64String(imageBytes);
-                    return "data:image/jpeg;base64," + base64String;
+                    string mimeType = System.Drawing.Imaging.ImageCodecInfo.GetImageEncoders().FirstOrDefault(codec => codec.FormatID == image.RawFormat.Guid)?.MimeType ?? "image/jpeg";
+                    return "data:" + mimeType + ";base64," + base64String;
                 }
             }
         }
@@ -43,10 +44,10 @@ namespace SelreNor.WebAPI.Common
             {
                 if (!string.IsNullOrEmpty(password))
                 {
-                    byte[] encData_byte = new byte[password.Length];
-                    encData_byte = System.Text.Encoding.UTF8.GetBytes(password);
-                    string encodedData = Convert.ToBase64String(encData_byte);
-                    return encodedData;
+                    // A salted PBKDF2 hash, stored as "salt:hash" in Base64; VerifyPassword checks it.
+                    byte[] salt = new byte[16];
+                    random.GetBytes(salt);
+                    return Convert.ToBase64String(salt) + ":" + HashPassword(password, salt);
                 }
                 else
                     return string.Empty;
@@ -55,6 +56,24 @@ namespace SelreNor.WebAPI.Common
             {
                 throw new Exception("Error in base64Encode" + ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Whether the password matches a value EncodePasswordToBase64 stored. A value without the
+        /// salt is one stored before hashing, the password in Base64.
+        /// </summary>
+        public bool VerifyPassword(string password, string storedPassword)
+        {
+            string[] parts = (storedPassword ?? string.Empty).Split(':');
+            if (parts.Length != 2)
+                return storedPassword == Convert.ToBase64String(Encoding.UTF8.GetBytes(password ?? string.Empty));
+            return parts[1] == HashPassword(password ?? string.Empty, Convert.FromBase64String(parts[0]));
+        }
+
+        private static string HashPassword(string password, byte[] salt)
+        {
+            using (var pbkdf2 = new Rfc2898DeriveBytes(password, salt, 10000, HashAlgorithmName.SHA256))
+                return Convert.ToBase64String(pbkdf2.GetBytes(32));
         }
 
         public string DecodeFrom64ToPassword(string encodedData)
@@ -178,7 +197,7 @@ namespace SelreNor.WebAPI.Common
             }
             catch (Exception dbEx)
             {
-
+                SelreNor.WebAPI.LogHandling.ErrorLog("SendEMail", dbEx);
                 return "Please check registered email address. Email could not be sent";
                 
             }

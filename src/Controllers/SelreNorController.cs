@@ -94,7 +94,8 @@ namespace SelreNor.WebAPI.Controllers
             {
                 if (!string.IsNullOrEmpty(contact.ProfileImage))
                 {
-                    common.Base64ToImage(contact.ProfileImage).Save(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["ProfileImage"]) + "img-" + contact.ID + ".jpg");
+                    using (var image = common.Base64ToImage(contact.ProfileImage))
+                        image.Save(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["ProfileImage"]) + "img-" + contact.ID + ".jpg");
                     contact.ProfileImage = "img-" + contact.ID + ".jpg";
                 }
                 return employeeCModel.updateUser(contact);
@@ -150,7 +151,7 @@ namespace SelreNor.WebAPI.Controllers
         [HttpPost]
         public void ImportManagerToStagEmployeeDetail(List<StagEmployeeDetail> StagEmployeeDetailList)
         {
-            List<Division> divisionList = StagEmployeeDetailList.FirstOrDefault(a => a.DivisionDetailList != null).DivisionDetailList;
+            List<Division> divisionList = StagEmployeeDetailList.FirstOrDefault(a => a.DivisionDetailList != null)?.DivisionDetailList;
 
             employeeCModel.importManagerToStagEmployeeDetail(StagEmployeeDetailList, divisionList);
         }
@@ -360,16 +361,20 @@ namespace SelreNor.WebAPI.Controllers
                     var postedFile = httpRequest.Files[file];
                     var fileNamewoext = Path.GetFileNameWithoutExtension(postedFile.FileName);
                     var fileext = Path.GetExtension(postedFile.FileName);
+                    if (IsServerScript(fileext))
+                    {
+                        return false;
+                    }
                     newFileName = fileNamewoext + "_" + Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("yyyyMMddHHmmssfff") + fileext;
                     dirPath = dirPath + @"\" + newFileName;
                     postedFile.SaveAs(dirPath);
-                }
-                if (!string.IsNullOrEmpty(WorkOrderId) && !string.IsNullOrEmpty(OldWorkOrderId) && !string.IsNullOrEmpty(newFileName))
-                {
-                    res = workOrderCModel.addWorkOrderDocuments(Convert.ToInt32(WorkOrderId), Convert.ToInt32(OldWorkOrderId), newFileName, WorkOrderNo, Convert.ToInt32(UploadBy));
-                    if (res)
+                    if (!string.IsNullOrEmpty(WorkOrderId) && !string.IsNullOrEmpty(OldWorkOrderId) && !string.IsNullOrEmpty(newFileName))
                     {
-                        jobCModel.updateJodStatus(Convert.ToInt32(WorkOrderId));
+                        res = workOrderCModel.addWorkOrderDocuments(Convert.ToInt32(WorkOrderId), Convert.ToInt32(OldWorkOrderId), newFileName, WorkOrderNo, Convert.ToInt32(UploadBy));
+                        if (res)
+                        {
+                            jobCModel.updateJodStatus(Convert.ToInt32(WorkOrderId));
+                        }
                     }
                 }
 
@@ -787,18 +792,22 @@ namespace SelreNor.WebAPI.Controllers
                     var postedFile = httpRequest.Files[file];
                     var fileNamewoext = Path.GetFileNameWithoutExtension(postedFile.FileName);
                     var fileext = Path.GetExtension(postedFile.FileName);
+                    if (IsServerScript(fileext))
+                    {
+                        return false;
+                    }
                     newFileName = fileNamewoext + "_" + Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("yyyyMMddHHmmssfff") + fileext; ;
                     dirPath = dirPath + @"\" + newFileName;
                     postedFile.SaveAs(dirPath);
-                }
-                if (!string.IsNullOrEmpty(newFileName)  && !string.IsNullOrEmpty(MaintenanceID))
-                {
-                    MaintenanceDocument mtd = new MaintenanceDocument();
-                    mtd.MaintenanceID = Convert.ToInt32(MaintenanceID);
-                    mtd.FileName = newFileName;                    
-                    mtd.UserId = Convert.ToInt32(UserId);
-                    mtd.WorkOrderNo = WorkOrderNo;
-                    res = maintenanceCModel.createMaintenanceDocument(mtd);
+                    if (!string.IsNullOrEmpty(newFileName)  && !string.IsNullOrEmpty(MaintenanceID))
+                    {
+                        MaintenanceDocument mtd = new MaintenanceDocument();
+                        mtd.MaintenanceID = Convert.ToInt32(MaintenanceID);
+                        mtd.FileName = newFileName;                    
+                        mtd.UserId = Convert.ToInt32(UserId);
+                        mtd.WorkOrderNo = WorkOrderNo;
+                        res = maintenanceCModel.createMaintenanceDocument(mtd);
+                    }
                 }
 
             }
@@ -930,17 +939,21 @@ namespace SelreNor.WebAPI.Controllers
                     var postedFile = httpRequest.Files[file];
                     var fileNamewoext = Path.GetFileNameWithoutExtension(postedFile.FileName);
                     var fileext = Path.GetExtension(postedFile.FileName);
+                    if (IsServerScript(fileext))
+                    {
+                        return false;
+                    }
                     newFileName = fileNamewoext + "_" + Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("yyyyMMddHHmmssfff") + fileext; ;
                     dirPath = dirPath + @"\" + newFileName;
                     postedFile.SaveAs(dirPath);
-                }
-                if (!string.IsNullOrEmpty(newFileName) || !string.IsNullOrEmpty(MtAssignmentID))
-                {
-                    MaintenanceTaskDocument mtd = new MaintenanceTaskDocument();
-                    mtd.MtAssignmentID = Convert.ToInt32(MtAssignmentID);
-                    mtd.FileName = newFileName;                    
-                    mtd.TaskDescription = TaskDescription;
-                    res = maintenanceCModel.createMaintenanceTaskDocument(mtd);
+                    if (!string.IsNullOrEmpty(newFileName) && !string.IsNullOrEmpty(MtAssignmentID))
+                    {
+                        MaintenanceTaskDocument mtd = new MaintenanceTaskDocument();
+                        mtd.MtAssignmentID = Convert.ToInt32(MtAssignmentID);
+                        mtd.FileName = newFileName;                    
+                        mtd.TaskDescription = TaskDescription;
+                        res = maintenanceCModel.createMaintenanceTaskDocument(mtd);
+                    }
                 }
 
             }
@@ -1340,13 +1353,17 @@ namespace SelreNor.WebAPI.Controllers
                     var postedFile = httpRequest.Files[file];
                     var fileNamewoext = Path.GetFileNameWithoutExtension(postedFile.FileName);
                     var fileext = Path.GetExtension(postedFile.FileName);
+                    if (IsServerScript(fileext))
+                    {
+                        return false;
+                    }
                     newFileName = fileNamewoext + "_" + Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("yyyyMMddHHmmssfff") + fileext; ;
                     dirPath = dirPath + @"\" + newFileName;
                     postedFile.SaveAs(dirPath);
-                }
-                if (!string.IsNullOrEmpty(ChecklistFormID) && !string.IsNullOrEmpty(UploadBy) && !string.IsNullOrEmpty(newFileName))
-                {
-                    res = checklistFormCModel.addChecklistDocument(newFileName, Convert.ToInt32(UploadBy), Convert.ToInt32(ChecklistFormID), Convert.ToInt32(WorkOrderId));
+                    if (!string.IsNullOrEmpty(ChecklistFormID) && !string.IsNullOrEmpty(UploadBy) && !string.IsNullOrEmpty(WorkOrderId) && !string.IsNullOrEmpty(newFileName))
+                    {
+                        res = checklistFormCModel.addChecklistDocument(newFileName, Convert.ToInt32(UploadBy), Convert.ToInt32(ChecklistFormID), Convert.ToInt32(WorkOrderId));
+                    }
                 }
 
             }
@@ -1398,6 +1415,16 @@ namespace SelreNor.WebAPI.Controllers
         private static bool IsPlainName(string name)
         {
             return name == Path.GetFileName(name) && name != "." && name != "..";
+        }
+
+        /// <summary>
+        /// Whether the web server runs a file of this extension as code rather than serving it, so
+        /// that an upload of it is refused.
+        /// </summary>
+        private static bool IsServerScript(string fileext)
+        {
+            string[] scripts = { ".aspx", ".ashx", ".asmx", ".axd", ".svc", ".rem", ".soap", ".cshtml", ".vbhtml", ".xamlx", ".asp", ".asa", ".cdx", ".cer", ".shtml", ".shtm", ".stm" };
+            return scripts.Contains(fileext.TrimEnd(' ', '.').ToLowerInvariant());
         }
 
     }

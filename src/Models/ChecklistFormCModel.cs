@@ -305,10 +305,9 @@ namespace SelreNor.WebAPI.Models
                         int newChklFrmVerTaskID = 0;
                         if (getLatestVersionLists.Count() > 0)
                         {
-                            // Order here is based on how many tasks there are, not the highest
-                            // existing order. For example, 3 tasks give 4. If tasks were deleted
-                            // from the middle, the new order can repeat an existing value.
-                            newChklFrmVerTaskID = getLatestVersionLists.Count() + 1;
+                            // Order here follows the highest existing order, so it stays unique
+                            // after tasks were deleted from the middle.
+                            newChklFrmVerTaskID = getLatestVersionLists.Max(a => a.TaskOrder) + 1;
                         }
                         else
                         {
@@ -682,9 +681,10 @@ namespace SelreNor.WebAPI.Models
                         {
                             SelreNor.WebAPI.DBModel.ChecklistFormUserTaskAnswer insertChklistFormUserTaskAnswer = new SelreNor.WebAPI.DBModel.ChecklistFormUserTaskAnswer();
                             // New answers link to the header row inserted in this call if there is
-                            // one. Otherwise they use the ID supplied in chkUsers. For example, an
-                            // insert that got ID 42 links every new answer to 42.
-                            insertChklistFormUserTaskAnswer.ChklistFormWOAssigmnetUserID = (checklistFormWOAssignmentUser != null && checklistFormWOAssignmentUser.ID > 0)?checklistFormWOAssignmentUser.ID:chkUsers.ID;
+                            // one. Otherwise they use the ID supplied in chkUsers, or without a
+                            // header their own. For example, an insert that got ID 42 links every
+                            // new answer to 42.
+                            insertChklistFormUserTaskAnswer.ChklistFormWOAssigmnetUserID = (checklistFormWOAssignmentUser != null && checklistFormWOAssignmentUser.ID > 0)?checklistFormWOAssignmentUser.ID:chkUsers != null ? chkUsers.ID : taskAnswer.ChklistFormWOAssigmnetUserID;
                             insertChklistFormUserTaskAnswer.TaskID = taskAnswer.TaskID;
                             insertChklistFormUserTaskAnswer.IsAnswer = taskAnswer.IsAnswer;
                             insertChklistFormUserTaskAnswer.AnswerDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
@@ -757,6 +757,7 @@ namespace SelreNor.WebAPI.Models
                                                        UploadDate = x.UploadDate,
                                                        FilePath = !(String.IsNullOrEmpty(x.FileName)) ? ConfigurationManager.AppSettings["ChecklistDocumentURL"] + x.FileName : String.Empty,
                                                        UploadBy = x.UploadBy,
+                                                       ChecklistFormID = x.ChecklistFormID,
                                                        WorkOrderID = x.WorkOrderID
                                                    }).ToList();
 

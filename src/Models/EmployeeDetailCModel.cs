@@ -223,8 +223,7 @@ namespace SelreNor.WebAPI.Models
             EmployeeDetail empDetail;
             try
             {
-                var encodedPassword = common.EncodePasswordToBase64(password);
-                empDetail = getAllEmployee().FirstOrDefault(emp => emp.EmailAddress == email && emp.Password == encodedPassword);
+                empDetail = getAllEmployee().FirstOrDefault(emp => emp.EmailAddress == email && common.VerifyPassword(password, emp.Password));
 
                 if (empDetail != null && deviceToken != null && !string.IsNullOrEmpty(deviceToken.DeviceToken))
                 {
@@ -297,8 +296,8 @@ namespace SelreNor.WebAPI.Models
 
                         if (!string.IsNullOrEmpty(stgEmployee.ProfileImage))
                         {
-                            var imgData = common.Base64ToImage(stgEmployee.ProfileImage);
-                            imgData.Save(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["ProfileImage"]) + "img-" + addEmp.ID + ".jpg");
+                            using (var imgData = common.Base64ToImage(stgEmployee.ProfileImage))
+                                imgData.Save(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["ProfileImage"]) + "img-" + addEmp.ID + ".jpg");
 
                             stgEmployee.ProfileImage = "img-" + addEmp.ID + ".jpg";
 
@@ -312,8 +311,8 @@ namespace SelreNor.WebAPI.Models
                         body = strEmailtemplate;
                         body = body.Replace("$$flofano$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "flofano.png");
                         body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
-                        body = body.Replace("$$PlayStore$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "app-store.png");
-                        body = body.Replace("$$AppStore$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "play-store.png");
+                        body = body.Replace("$$PlayStore$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "play-store.png");
+                        body = body.Replace("$$AppStore$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "app-store.png");
                         body = body.Replace("$$UserName$$", newEmp.Firstname + " " + newEmp.Lastname);
 
                         body = body.Replace("$$AndroidImg$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "androidnew.png");
@@ -328,8 +327,9 @@ namespace SelreNor.WebAPI.Models
                     isSuccess = true;
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LogHandling.ErrorLog("createUser", e);
                 isSuccess = false;
             }
 
@@ -372,7 +372,7 @@ namespace SelreNor.WebAPI.Models
                 emp.Street = stgEmployee.Street;
                 emp.Town = stgEmployee.Town;
                 emp.PostCode = stgEmployee.PostCode;
-                emp.datCommenced = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
+                emp.datCommenced = stgEmployee.datCommenced ?? emp.datCommenced;
                 emp.DivisionId = stgEmployee.DivisionId;
                 emp.ProfileImage = stgEmployee.ProfileImage;
                 emp.CountryID = stgEmployee.CountryID;
@@ -446,7 +446,7 @@ namespace SelreNor.WebAPI.Models
                                     StateID = x.emp.StateID,
                                     ProfileImage = !string.IsNullOrEmpty(x.emp.ProfileImage) ? common.ImageToBase64(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["ProfileImage"]) + x.emp.ProfileImage) : "",
                                     UserStatus = x.emp.UserStatus,
-                                    Password = x.emp.Password != null ? common.DecodeFrom64ToPassword(x.emp.Password) : string.Empty,
+                                    Password = string.Empty,
                                     datCommenced = x.emp.datCommenced,
                                     eddatCommenced = x.emp.eddatCommenced,
                                     LastSyncDate = x.emp.LastSyncDate,
@@ -476,8 +476,9 @@ namespace SelreNor.WebAPI.Models
                             frontDB.sp_ImportManagerToDivision(div.OldDivisionID, div.Name, div.Abbreviation);
                             frontDB.SaveChanges();
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
+                            LogHandling.ErrorLog("importManagerToStagEmployeeDetail", e);
                         }
                     }
                 }
@@ -488,7 +489,7 @@ namespace SelreNor.WebAPI.Models
 
                     objCtx.ExecuteStoreCommand("TRUNCATE TABLE [StagEmployeeDetail]");
 
-                    var lastSyncDetailVM = frontDB.LastSyncDetails.Select(lsync => lsync).Where(ls => ls.ID == 1 && ls.SyncFor == (int)SyncList.SyncEmployee).FirstOrDefault();
+                    var lastSyncDetailVM = frontDB.LastSyncDetails.Select(lsync => lsync).Where(ls => ls.SyncFor == (int)SyncList.SyncEmployee).FirstOrDefault();
                     if (lastSyncDetailVM != null)
                     {
                         lastSyncDetailVM.LastSyncDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
@@ -650,8 +651,7 @@ namespace SelreNor.WebAPI.Models
         {
             try
             {
-                var oldPassword = common.EncodePasswordToBase64(oldPwd);
-                var emp = frontDB.EmployeeDetails.Where(emp1 => emp1.ID == userID && emp1.Password == oldPassword).FirstOrDefault();
+                var emp = frontDB.EmployeeDetails.Where(emp1 => emp1.ID == userID).AsEnumerable().Where(emp1 => common.VerifyPassword(oldPwd, emp1.Password)).FirstOrDefault();
                 if (emp != null)
                 {
                     emp.Password = common.EncodePasswordToBase64(newPwd);

@@ -21,7 +21,7 @@ namespace SelreNor.WebAPI.Models
         public void importManagerToJobDetails(List<JobDetail> jobDetails, List<WorkOrder> workOrders, List<Division> divisionList)
         {
             // The outer handler only logs errors raised outside the per-row handlers, since each
-            // row swallows its own exception.
+            // row logs its own failure and the import goes on.
             try
             {
                 // Any of the three lists may be null, in which case that part of the import is
@@ -30,8 +30,8 @@ namespace SelreNor.WebAPI.Models
                 {
                     foreach (var item in divisionList)
                     {
-                        // Each division is saved on its own so one failing row is skipped silently
-                        // and the rest of the list still imports; failures here are not logged.
+                        // Each division is saved on its own so one failing row is logged and skipped
+                        // and the rest of the list still imports.
                         try
                         {
                             frontDB.sp_ImportManagerToDivision(item.OldDivisionID, item.Name, item.Abbreviation);
@@ -39,7 +39,7 @@ namespace SelreNor.WebAPI.Models
                         }
                         catch (Exception ex)
                         {
-
+                            LogHandling.ErrorLog("importManagerToJobDetails", ex);
                         }
                     }
                 }
@@ -53,14 +53,15 @@ namespace SelreNor.WebAPI.Models
                             // Jobs are imported after divisions because each row carries a
                             // DivisionId; the fixed true argument is passed for every imported
                             // job.
-                            frontDB.sp_ImportManagerToJobDetail(item.OldJobId, item.JobNumber, item.CreatedDate, item.Description, item.ClientName, item.ClientMobile, item.AddressLine1,
-                                        item.AddressLine2, item.AddressLine3, item.Town, item.State, item.PostalCode, item.ProjectManager, item.WONumber, item.Status, item.DivisionId, item.DivisionName, true, item.ProjectManagerID);
+                            foreach (var error in frontDB.sp_ImportManagerToJobDetail(item.OldJobId, item.JobNumber, item.CreatedDate, item.Description, item.ClientName, item.ClientMobile, item.AddressLine1,
+                                        item.AddressLine2, item.AddressLine3, item.Town, item.State, item.PostalCode, item.ProjectManager, item.WONumber, item.Status, item.DivisionId, item.DivisionName, true, item.ProjectManagerID))
+                                LogHandling.ErrorLogApi("importManagerToJobDetails", error.ErrorMessage);
 
                             frontDB.SaveChanges();
                         }
                         catch (Exception ex)
                         {
-
+                            LogHandling.ErrorLog("importManagerToJobDetails", ex);
                         }
                     }
                 }
@@ -73,13 +74,14 @@ namespace SelreNor.WebAPI.Models
                         {
                             // Work orders are imported last so that the jobs they refer to through
                             // JobBookId have already been written in the step above.
-                            frontDB.sp_ImportManagerToWorkOrder(item.OldWorkOrderId, item.JobBookId, item.WorkOrderNo, item.DateDue, item.Description,
-                                  item.ProjectManager, item.Status, item.IsAssigned, item.IsRework, item.Material, item.IsActive, item.ProjectManagerID);
+                            foreach (var error in frontDB.sp_ImportManagerToWorkOrder(item.OldWorkOrderId, item.JobBookId, item.WorkOrderNo, item.DateDue, item.Description,
+                                  item.ProjectManager, item.Status, item.IsAssigned, item.IsRework, item.Material, item.IsActive, item.ProjectManagerID))
+                                LogHandling.ErrorLogApi("importManagerToJobDetails", error.ErrorMessage);
                             frontDB.SaveChanges();
                         }
                         catch (Exception ex)
                         {
-
+                            LogHandling.ErrorLog("importManagerToJobDetails", ex);
                         }
                     }
                 }
@@ -108,13 +110,13 @@ namespace SelreNor.WebAPI.Models
                     jobDetail.IsNew = false;
                     // The job is found by matching its OldJobId to the work order's JobBookId, so
                     // only the first matching job is cleared; an unknown work order id leaves
-                    // everything unchanged and any failure is swallowed without logging.
+                    // everything unchanged and any failure is logged.
                     int r = frontDB.CustomSaveChanges("Admin");
                 }
             }
             catch (Exception ex)
             {
-
+                LogHandling.ErrorLog("updateJodStatus", ex);
             }
         }
 

@@ -848,8 +848,9 @@ namespace SelreNor.WebAPI.Models
                             foreach (UserDevice ud in getUserDevice)
                             {
                                 // The message takes the manager name from the first row, the
-                                // assigner's, and the staff name from the second row of userDetail.
-                                string msgbody = userDetail[0].ManagerName + " assigned " + WoDetail.WorkOrderNo + " Maintenance to " + userDetail[1].UserName;
+                                // assigner's, and the staff name from the last row of userDetail,
+                                // the only one when a user assigns themselves.
+                                string msgbody = userDetail[0].ManagerName + " assigned " + WoDetail.WorkOrderNo + " Maintenance to " + userDetail.Last().UserName;
                                 Common.Common.SendFCMNotification(ud.DeviceToken, msgbody, ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png", "Maintenance Assigned");
                             }
                         }
@@ -876,12 +877,12 @@ namespace SelreNor.WebAPI.Models
                 }
 
                 // "Ok" is returned only when every step above ran without throwing; any exception
-                // leaves the empty string, which callers can read as failure.
+                // is logged and leaves the empty string, which callers can read as failure.
                 retValue = "Ok";
             }
             catch (Exception ex)
             {
-
+                LogHandling.ErrorLog("createMaintenanceAssignment", ex);
             }
 
             return retValue;
@@ -1046,8 +1047,8 @@ namespace SelreNor.WebAPI.Models
         /// </summary>
         public async System.Threading.Tasks.Task<bool> sendEmailMaintenanceAssignment(List<MaintenanceAssignment> mtAsgtList)
         {
-            // Returns whether the last processed assignment was sent; any exception returns the
-            // value reached so far.
+            // Returns whether the last processed assignment was sent; any exception is logged and
+            // returns false.
             TelstraToken telToken = null;
             bool isSend = false;
 
@@ -1076,7 +1077,7 @@ namespace SelreNor.WebAPI.Models
                         wOrd = frontDB.WorkOrders.FirstOrDefault(ed => ed.ID == mtAst.WorkOrderId);
                         // jobDetail is matched on OldJobId against the work order's JobBookId, and
                         // the address stays empty when no job detail matches.
-                        JobDetail jobDetail = frontDB.JobDetails.FirstOrDefault(ed => ed.OldJobId == wOrd.JobBookId);
+                        JobDetail jobDetail = wOrd != null ? frontDB.JobDetails.FirstOrDefault(ed => ed.OldJobId == wOrd.JobBookId) : null;
 
                         string woAddress = string.Empty;
                         if (jobDetail != null)
@@ -1157,7 +1158,8 @@ namespace SelreNor.WebAPI.Models
             }
             catch (Exception ex)
             {
-                return isSend;
+                LogHandling.ErrorLog("sendEmailMaintenanceAssignment", ex);
+                return false;
             }
         }
 

@@ -314,6 +314,7 @@ namespace SelreNor.WebAPI.Models
             }
             catch (Exception e)
             {
+                LogHandling.ErrorLog("updateTimesheetDailyForApp", e);
                 retstring = "false";
             }
             return retstring;
@@ -519,7 +520,7 @@ namespace SelreNor.WebAPI.Models
                 }).Select(x=>
                 {
                     x.RateTypeText = x.RateType == 1 ? "Hourly" : x.RateType == 2 ? "Fixed" : "Boxed";
-                    x.ApprovalStatusText = x.ApprovalStatus == 1 ? "Approved" : x.ApprovalStatus == 2 ? "Rejected" : "Boxed";
+                    x.ApprovalStatusText = x.ApprovalStatus == 1 ? "Approved" : x.ApprovalStatus == 2 ? "Rejected" : "Pending";
                     return x;
                 }).ToList();
                 if (approvalStatus > 0)
@@ -529,7 +530,7 @@ namespace SelreNor.WebAPI.Models
                 }
                 if (weekStartDate != DateTime.MinValue)
                 {
-                    resList = resList.Where(a => weekStartDate.Date <= a.StartTime.Value.Date && a.StartTime.Value.Date <= weekEndDate.Date).ToList();
+                    resList = resList.Where(a => a.StartTime != null && weekStartDate.Date <= a.StartTime.Value.Date && a.StartTime.Value.Date <= weekEndDate.Date).ToList();
 
                 }
 
@@ -690,6 +691,7 @@ namespace SelreNor.WebAPI.Models
             }
             catch (Exception e)
             {
+                LogHandling.ErrorLog("GetTimesheetByWorkOrderAssID", e);
             }
 
             return t;
@@ -778,6 +780,7 @@ namespace SelreNor.WebAPI.Models
             }
             catch (Exception e)
             {
+                LogHandling.ErrorLog("getTimesheetListByWorkOrderAssID", e);
                 return null;
             }
 

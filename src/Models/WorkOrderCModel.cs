@@ -221,6 +221,7 @@ namespace SelreNor.WebAPI.Models
 
 
                     int res = frontDB.CustomSaveChanges("Admin");
+                    resURI = "Ok";
 
 
                     //Add to ActivityTracker
@@ -274,15 +275,12 @@ namespace SelreNor.WebAPI.Models
                             foreach (UserDevice userDevID in userDev)
                             {
                                 // Manager name comes from the first row and user name from the
-                                // second; if AssignBy equals UserId only one row is returned and
-                                // indexing the second throws, which the outer catch turns into an
-                                // empty result.
-                                string uber = FCMMessage[0].ManagerName + " assigned " + workOrdAsmt.WorkOrderNo + " Work Order to " + FCMMessage[1].UserName;
+                                // last; if AssignBy equals UserId only one row is returned.
+                                string uber = FCMMessage[0].ManagerName + " assigned " + workOrdAsmt.WorkOrderNo + " Work Order to " + FCMMessage.Last().UserName;
                                 Common.Common.SendFCMNotification(userDevID.DeviceToken, uber, ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png", "Work Order Assigned");
                             }
                         }
                     }
-                    resURI = "Ok";
                 }
                 else
                 {
@@ -304,11 +302,12 @@ namespace SelreNor.WebAPI.Models
                 }
                 // Both the insert and the update branch return "Ok"; resURI only matters in the
                 // catch, where it is "Ok" if the failure happened after the new row was saved and
-                // empty otherwise.
+                // empty otherwise. The failure is logged either way.
                 return "Ok";
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogHandling.ErrorLog("createWorkOrderAssignment", ex);
                 return resURI;
             }
         }
@@ -742,9 +741,10 @@ namespace SelreNor.WebAPI.Models
                 }
                 return isSend;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return isSend;
+                LogHandling.ErrorLog("sendEmailWorkOrderAssignment", ex);
+                return false;
             }
         }
         #endregion
