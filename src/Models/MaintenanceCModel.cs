@@ -837,7 +837,7 @@ namespace SelreNor.WebAPI.Models
                                               eFirstname = emp.Firstname,
                                               eLastname = emp.Lastname
                                           }).AsEnumerable().Select(x =>
-                                                new EVLAFENMessage()
+                                                new AssignmentMessage()
                                                 {
                                                     ManagerName = x.eFirstname + " " + x.eLastname,
                                                     UserName = x.uFirstname + " " + x.uLastname

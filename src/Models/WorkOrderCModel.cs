@@ -262,7 +262,7 @@ namespace SelreNor.WebAPI.Models
                                                 eFirstname = x.emp.Firstname,
                                                 eLastname = x.emp.Lastname
                                             })).AsEnumerable()
-                                            .Select(x => new EVLAFENMessage()
+                                            .Select(x => new AssignmentMessage()
                                             {
                                                 ManagerName = x.eFirstname + " " + x.eLastname,
                                                 UserName = x.uFirstname + " " + x.uLastname
@@ -276,8 +276,8 @@ namespace SelreNor.WebAPI.Models
                             {
                                 // Manager name comes from the first row and user name from the
                                 // last; if AssignBy equals UserId only one row is returned.
-                                string uber = FCMMessage[0].ManagerName + " assigned " + workOrdAsmt.WorkOrderNo + " Work Order to " + FCMMessage.Last().UserName;
-                                Common.Common.SendFCMNotification(userDevID.DeviceToken, uber, ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png", "Work Order Assigned");
+                                string msgbody = FCMMessage[0].ManagerName + " assigned " + workOrdAsmt.WorkOrderNo + " Work Order to " + FCMMessage.Last().UserName;
+                                Common.Common.SendFCMNotification(userDevID.DeviceToken, msgbody, ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png", "Work Order Assigned");
                             }
                         }
                     }

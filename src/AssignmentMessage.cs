@@ -3,7 +3,7 @@ using System.Web;
 /// <summary>
 /// Holds the user and manager names used in a message.
 /// </summary>
-public class EVLAFENMessage
+public class AssignmentMessage
 {
     public string UserName
     {
