@@ -84,7 +84,7 @@ namespace SelreNor.WebAPI.Models
             // This document query is built but never enumerated, so it never runs and has no
             // effect on the result.
             var results2 = frontDB.sp_GetActivityTrackerDocument(workOrdNo)
-            .Where(actTrak => actTrak.CategoryID == 18)
+            .Where(actTrak => actTrak.CategoryID == (int)Common.Common.ActivityCategories.DocumentUpload)
             .AsEnumerable()
             .Select(actTrak => new
             {
@@ -124,7 +124,7 @@ namespace SelreNor.WebAPI.Models
         }
 
         /// <summary>
-        /// Returns only category 18 document entries for the work order, with the same placeholders
+        /// Returns only the DocumentUpload entries for the work order, with the same placeholders
         /// plus $$documentname$$ set from FileName.
         /// </summary>
         public List<sp_GetActivityTrackerDocument_Result> getActivityTrackerDocument(string workOrdNo)
@@ -132,7 +132,7 @@ namespace SelreNor.WebAPI.Models
             try
             {
                 var results2 = frontDB.sp_GetActivityTrackerDocument(workOrdNo)
-               .Where(actTrak => actTrak.CategoryID == 18)
+               .Where(actTrak => actTrak.CategoryID == (int)Common.Common.ActivityCategories.DocumentUpload)
                .AsEnumerable()
                .Select(actTrak => new
                {

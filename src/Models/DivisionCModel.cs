@@ -89,9 +89,9 @@ namespace SelreNor.WebAPI.Models
                 // reads.
                 int? divisionId = frontDB.EmployeeDetails.FirstOrDefault(a => a.ID == userId).DivisionId;
 
-                // Role checks come before the division check, so role 1 stays limited to its own
-                // division even when divisionId is 1.
-                if(roleId == 1)
+                // Role checks come before the division check, so a Manager stays limited to its own
+                // division even in the division All.
+                if(roleId == (int)Common.Common.Roles.Manager)
                 {
                     var usrDivisionlist = frontDB.EmployeeDetails.Where(a => a.ID == userId).Select(usr => usr.DivisionId).ToList();
                     // Contains on the in-memory id list becomes an SQL IN filter, so only the
@@ -109,9 +109,9 @@ namespace SelreNor.WebAPI.Models
                             OldDivisionID = x.OldDivisionID
                         }).ToList();
                 }
-                else if(roleId == 6)
+                else if(roleId == (int)Common.Common.Roles.SystemAdmin)
                 {
-                    // Role 6 sees every division, whatever division the user is in.
+                    // A SystemAdmin sees every division, whatever division the user is in.
                     return frontDB.Divisions.
                         Select(cnt => new
                         {
@@ -127,9 +127,9 @@ namespace SelreNor.WebAPI.Models
                             OldDivisionID = x.OldDivisionID
                         }).ToList();
                 }
-                else if(divisionId == 1) 
+                else if(divisionId == (int)Common.Common.DivisionFilter.All) 
                 {
-                    // Users in division 1 see every division.
+                    // Users in the division All see every division.
                     return frontDB.Divisions.
                         Select(cnt => new
                         {

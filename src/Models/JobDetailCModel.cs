@@ -128,8 +128,8 @@ namespace SelreNor.WebAPI.Models
                 // If no employee has this ID, FirstOrDefault yields null and reading RoleId throws;
                 // the catch then returns an empty list.
                 var user = frontDB.EmployeeDetails.Where(a => a.ID == userID).Select(a => new { a.RoleId, a.DivisionId }).FirstOrDefault();
-                // As in DivisionCModel.getDivisionByUser: SystemAdmin, or a non-Manager in division 1, sees all jobs; everyone else only their division's.
-                bool allDivisions = user.RoleId == (int)Common.Common.Roles.SystemAdmin || (user.RoleId != (int)Common.Common.Roles.Manager && user.DivisionId == 1);
+                // As in DivisionCModel.getDivisionByUser: SystemAdmin, or a non-Manager in the division All, sees all jobs; everyone else only their division's.
+                bool allDivisions = user.RoleId == (int)Common.Common.Roles.SystemAdmin || (user.RoleId != (int)Common.Common.Roles.Manager && user.DivisionId == (int)Common.Common.DivisionFilter.All);
 
                 var jobs = frontDB.JobDetails.AsQueryable();
                 if (!allDivisions)

@@ -86,7 +86,7 @@ namespace SelreNor.WebAPI.Models
                     notificationCModel.createNotification(notification);
 
                     var actTrack = new ActivityTracker();
-                    actTrack.ActivityCatID = 8;
+                    actTrack.ActivityCatID = (int)Common.Common.ActivityCategories.MaintenanceActSubmitted;
                     actTrack.Desription = "Maintenance Activity Submitted";
                     actTrack.UserID = mtnce.UserID;
                     actTrack.WorkorderID = mtnce.WorkOrderId;
@@ -145,11 +145,11 @@ namespace SelreNor.WebAPI.Models
                     // including "Completed", leaves ActivityCatID at its default.
                     if (status == "Accepted")
                     {
-                        actTrack.ActivityCatID = 12;
+                        actTrack.ActivityCatID = (int)Common.Common.ActivityCategories.MaintenanceUsrAccpted;
                     }
                     else if (status == "Declined")
                     {
-                        actTrack.ActivityCatID = 13;
+                        actTrack.ActivityCatID = (int)Common.Common.ActivityCategories.MaintenanceUsrRejected;
                     }
 
                     actTrack.Desription = status;
@@ -269,11 +269,11 @@ namespace SelreNor.WebAPI.Models
 
                 if (mtenance.Status == "Approved")
                 {
-                    actTrack.ActivityCatID = 9;
+                    actTrack.ActivityCatID = (int)Common.Common.ActivityCategories.MaintenanceActApproved;
                 }
                 else
                 {
-                    actTrack.ActivityCatID = 10;
+                    actTrack.ActivityCatID = (int)Common.Common.ActivityCategories.MaintenanceActRejected;
                 }
 
                 actTrack.Desription = "Maintenance Activity Submitted";
@@ -798,7 +798,7 @@ namespace SelreNor.WebAPI.Models
                     var result = frontDB.CustomSaveChanges("Admin");
 
                     var actTrack = new ActivityTracker();
-                    actTrack.ActivityCatID = 11;
+                    actTrack.ActivityCatID = (int)Common.Common.ActivityCategories.MaintenanceActAssigned;
                     actTrack.Desription = "Maintenance Activity Submitted";
                     actTrack.UserID = mAsmt.UserId;
                     actTrack.WorkorderID = mAsmt.WorkOrderId;
@@ -1138,7 +1138,7 @@ namespace SelreNor.WebAPI.Models
 
                             //For Activity Tracker
                             var actTrack = new ActivityTracker();
-                            actTrack.ActivityCatID = 22;
+                            actTrack.ActivityCatID = (int)Common.Common.ActivityCategories.WorkorderSended;
                             actTrack.Desription = "";
                             actTrack.UserID = mtAst.UserId;
                             actTrack.WorkorderID = mtAst.WorkOrderId;

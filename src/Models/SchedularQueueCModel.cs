@@ -39,8 +39,7 @@ namespace SelreNor.WebAPI.Models
                 {
                     _newScedulerRecord.Title = "JobScheduler_" + Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToLongDateString();
                 }
-                // New requests start with status 0.
-                _newScedulerRecord.QueueStatus = 0;
+                _newScedulerRecord.QueueStatus = (int)ScheduleSatus.Wating;
                 _newScedulerRecord.CreatedDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
                 // A non-numeric queueFor throws here, so nothing is saved and false is returned.
                 _newScedulerRecord.QueueFor = Convert.ToInt32(queueFor);//1 For Service, 2 For Jobs

@@ -51,11 +51,11 @@ namespace SelreNor.WebAPI.Models
                     if (wOrd != null)
                     {
                         ActivityTracker activityTracker = frontDB.ActivityTrackers.Where(act => act.UserID == tSheetDaily.UserId && act.WorkorderID == wOrd.WorkOrderId
-                         && act.ActivityCatID == 3).FirstOrDefault();
+                         && act.ActivityCatID == (int)Common.Common.ActivityCategories.WorkOrderUserStared).FirstOrDefault();
                         if (activityTracker == null)
                         {
                             ActivityTracker actTrack = new ActivityTracker();
-                            actTrack.ActivityCatID = 3;
+                            actTrack.ActivityCatID = (int)Common.Common.ActivityCategories.WorkOrderUserStared;
                             actTrack.Desription = "WorkOrder Assignment";
                             actTrack.UserID = tSheetDaily.UserId;
                             actTrack.WorkorderID = wOrd.WorkOrderId;
@@ -71,11 +71,11 @@ namespace SelreNor.WebAPI.Models
                     if (mtAsgmt != null)
                     {
                         ActivityTracker activityTracker = frontDB.ActivityTrackers.Where(act => act.UserID == tSheetDaily.UserId && act.WorkorderID == mtAsgmt.WorkOrderId
-                      && act.ActivityCatID == 3).FirstOrDefault();
+                      && act.ActivityCatID == (int)Common.Common.ActivityCategories.WorkOrderUserStared).FirstOrDefault();
                         if (activityTracker == null)
                         {
                             ActivityTracker actTrack = new ActivityTracker();
-                            actTrack.ActivityCatID = 3;
+                            actTrack.ActivityCatID = (int)Common.Common.ActivityCategories.WorkOrderUserStared;
                             actTrack.Desription = "Maintenance Assignment";
                             actTrack.UserID = tSheetDaily.UserId;
                             actTrack.WorkorderID = mtAsgmt.WorkOrderId;
@@ -520,7 +520,7 @@ namespace SelreNor.WebAPI.Models
                 }).Select(x=>
                 {
                     x.RateTypeText = x.RateType == 1 ? "Hourly" : x.RateType == 2 ? "Fixed" : "Boxed";
-                    x.ApprovalStatusText = x.ApprovalStatus == 1 ? "Approved" : x.ApprovalStatus == 2 ? "Rejected" : "Pending";
+                    x.ApprovalStatusText = x.ApprovalStatus == (int)Common.Common.StatusFilter.Approved ? "Approved" : x.ApprovalStatus == (int)Common.Common.StatusFilter.Rejected ? "Rejected" : "Pending";
                     return x;
                 }).ToList();
                 if (approvalStatus > 0)
@@ -596,7 +596,7 @@ namespace SelreNor.WebAPI.Models
 
                    
                     ActivityTracker activityTracker = new ActivityTracker();
-                    activityTracker.ActivityCatID = 23;
+                    activityTracker.ActivityCatID = (int)Common.Common.ActivityCategories.TimesheetEdited;
                     activityTracker.Desription = "Maintenance Activity Submitted";
                     activityTracker.UserID = timesheetDaily.UserId;
                     activityTracker.WorkorderID = (workOrder != null) ? workOrder.WorkOrderId : 0;
@@ -640,13 +640,13 @@ namespace SelreNor.WebAPI.Models
                     int val = frontDB.CustomSaveChanges("Admin");
 
                     ActivityTracker activityTracker = new ActivityTracker();
-                    if(tsheetDaily.ApprovedStatus == 1)
+                    if(tsheetDaily.ApprovedStatus == (int)Common.Common.StatusFilter.Approved)
                     {
-                        activityTracker.ActivityCatID = 20;
+                        activityTracker.ActivityCatID = (int)Common.Common.ActivityCategories.TimesheetApproved;
                     }
                     else
                     {
-                        activityTracker.ActivityCatID = 19;
+                        activityTracker.ActivityCatID = (int)Common.Common.ActivityCategories.TimesheetRejected;
                     }
                     activityTracker.Desription = "Maintenance Activity Submitted";
                     activityTracker.UserID = (int)tsheetDaily.ApprovedBy;

@@ -226,7 +226,7 @@ namespace SelreNor.WebAPI.Models
 
                     //Add to ActivityTracker
                     ActivityTracker activTracker = new ActivityTracker();
-                    activTracker.ActivityCatID = 1;
+                    activTracker.ActivityCatID = (int)Common.Common.ActivityCategories.WorkorderAssigned;
                     activTracker.Desription = "WorkOrderAssignment";
                     activTracker.UserID = workOrdAsmt.UserId;
                     activTracker.WorkorderID = workOrdAsmt.WorkOrderId;
@@ -344,7 +344,7 @@ namespace SelreNor.WebAPI.Models
 
                     //Add to ActivityTracker
                     ActivityTracker activTracker = new ActivityTracker();
-                    activTracker.ActivityCatID = 2;
+                    activTracker.ActivityCatID = (int)Common.Common.ActivityCategories.WorkorderUnassigned;
                     activTracker.Desription = "WorkOrderAssignment Deleted";
                     activTracker.UserID = woaList.UserId;
                     activTracker.WorkorderID = woaList.WorkOrderId;
@@ -403,19 +403,19 @@ namespace SelreNor.WebAPI.Models
 
                     //Add to ActivityTracker
                     ActivityTracker activTracker = new ActivityTracker();
-                    // Accepted maps to activity category 6, Declined to 7, and every other status,
-                    // including Completed, to 5.
+                    // Every status other than Accepted and Declined, including Completed, logs as
+                    // completed.
                     if (status == "Accepted")
                     {
-                        activTracker.ActivityCatID = 6;
+                        activTracker.ActivityCatID = (int)Common.Common.ActivityCategories.WorkOrderUserAccpted;
                     }
                     else if (status == "Declined")
                     {
-                        activTracker.ActivityCatID = 7;
+                        activTracker.ActivityCatID = (int)Common.Common.ActivityCategories.WorkOrderUserRejected;
                     }
                     else
                     {
-                        activTracker.ActivityCatID = 5;
+                        activTracker.ActivityCatID = (int)Common.Common.ActivityCategories.WorkOrderUserCompleted;
                     }
 
                     activTracker.Desription = status;
@@ -724,7 +724,7 @@ namespace SelreNor.WebAPI.Models
 
                             //Add to ActivityTracker
                             ActivityTracker activTracker = new ActivityTracker();
-                            activTracker.ActivityCatID = 22;
+                            activTracker.ActivityCatID = (int)Common.Common.ActivityCategories.WorkorderSended;
                             activTracker.Desription = string.Empty;
                             activTracker.UserID = workAst.UserId;
                             activTracker.WorkorderID = workAst.WorkOrderId;
@@ -772,7 +772,7 @@ namespace SelreNor.WebAPI.Models
 
                     //Add to ActivityTracker
                     ActivityTracker activTracker = new ActivityTracker();
-                    activTracker.ActivityCatID = 18;
+                    activTracker.ActivityCatID = (int)Common.Common.ActivityCategories.DocumentUpload;
                     activTracker.Desription = "WorkOrder Document";
                     activTracker.UserID = uploaderID;
                     activTracker.WorkorderID = workOrdID;
