@@ -14,9 +14,9 @@ namespace SelreNor.WebAPI.Models
     /// <summary>
     /// QueueStatus of a SchedularQueue row: a new request waits until the sync program takes it.
     /// </summary>
-    public enum ScheduleSatus
+    public enum ScheduleStatus
     {
-        Wating = 0,
+        Waiting = 0,
         InProgress,
         Done
     }

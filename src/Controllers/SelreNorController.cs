@@ -317,7 +317,7 @@ namespace SelreNor.WebAPI.Controllers
             res = workOrderCModel.createWorkOrderAssignment(contact);
             if (!string.IsNullOrEmpty(res))
             {
-                jobCModel.updateJodStatus(Convert.ToInt32(contact.WorkOrderId));
+                jobCModel.updateJobStatus(Convert.ToInt32(contact.WorkOrderId));
                 workOrderCModel.updateWorkOrderStatus(Convert.ToInt32(contact.WorkOrderId));
             }
             return res;
@@ -373,7 +373,7 @@ namespace SelreNor.WebAPI.Controllers
                         res = workOrderCModel.addWorkOrderDocuments(Convert.ToInt32(WorkOrderId), Convert.ToInt32(OldWorkOrderId), newFileName, WorkOrderNo, Convert.ToInt32(UploadBy));
                         if (res)
                         {
-                            jobCModel.updateJodStatus(Convert.ToInt32(WorkOrderId));
+                            jobCModel.updateJobStatus(Convert.ToInt32(WorkOrderId));
                         }
                     }
                 }

@@ -97,7 +97,7 @@ namespace SelreNor.WebAPI.Models
         SelreNorDBEntities frontDB = new SelreNorDBEntities();
         Common.Common common = new Common.Common();
 
-        public void updateJodStatus(int workOrderid)
+        public void updateJobStatus(int workOrderid)
         {
             try
             {
@@ -116,7 +116,7 @@ namespace SelreNor.WebAPI.Models
             }
             catch (Exception ex)
             {
-                LogHandling.ErrorLog("updateJodStatus", ex);
+                LogHandling.ErrorLog("updateJobStatus", ex);
             }
         }
 

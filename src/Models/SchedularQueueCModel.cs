@@ -28,22 +28,22 @@ namespace SelreNor.WebAPI.Models
             try
             {
 
-                SchedularQueue _newScedulerRecord = new SchedularQueue();
+                SchedularQueue _newSchedulerRecord = new SchedularQueue();
                 // Any value other than "1" gets the job title, but QueueFor below still stores the
                 // parsed number, so e.g. "3" gives a JobScheduler title with QueueFor 3.
                 if (queueFor == "1")
                 {
-                    _newScedulerRecord.Title = "EmpScheduler_" + Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToLongDateString();
+                    _newSchedulerRecord.Title = "EmpScheduler_" + Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToLongDateString();
                 }
                 else
                 {
-                    _newScedulerRecord.Title = "JobScheduler_" + Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToLongDateString();
+                    _newSchedulerRecord.Title = "JobScheduler_" + Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToLongDateString();
                 }
-                _newScedulerRecord.QueueStatus = (int)ScheduleSatus.Wating;
-                _newScedulerRecord.CreatedDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
+                _newSchedulerRecord.QueueStatus = (int)ScheduleStatus.Waiting;
+                _newSchedulerRecord.CreatedDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
                 // A non-numeric queueFor throws here, so nothing is saved and false is returned.
-                _newScedulerRecord.QueueFor = Convert.ToInt32(queueFor);//1 For Service, 2 For Jobs
-                var scd = frontDB.SchedularQueues.Add(_newScedulerRecord);
+                _newSchedulerRecord.QueueFor = Convert.ToInt32(queueFor);//1 For Service, 2 For Jobs
+                var scd = frontDB.SchedularQueues.Add(_newSchedulerRecord);
                 frontDB.SaveChanges();
                 return true;
             }
@@ -154,9 +154,9 @@ namespace SelreNor.WebAPI.Models
                     _queue = frontDB.SchedularQueues.OrderByDescending(a => a.CreatedDate).Where(sc => sc.QueueFor == _queFor).FirstOrDefault();
                 if (_queue != null)
                 {
-                    // Only a newest row still in Wating status counts as a pending request; an
+                    // Only a newest row still in Waiting status counts as a pending request; an
                     // older waiting row behind a newer one is not seen.
-                    if (_queue.QueueStatus == (int)ScheduleSatus.Wating)
+                    if (_queue.QueueStatus == (int)ScheduleStatus.Waiting)
                         return true;
                     else
                         return false;
@@ -179,7 +179,7 @@ namespace SelreNor.WebAPI.Models
         {
             try
             {
-                var _queue = frontDB.SchedularQueues.OrderByDescending(a => a.CreatedDate).Where(sc => sc.QueueStatus == (int)ScheduleSatus.Wating).ToList();
+                var _queue = frontDB.SchedularQueues.OrderByDescending(a => a.CreatedDate).Where(sc => sc.QueueStatus == (int)ScheduleStatus.Waiting).ToList();
                 return _queue;
             }
             catch (Exception e)

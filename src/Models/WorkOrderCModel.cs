@@ -749,19 +749,19 @@ namespace SelreNor.WebAPI.Models
         }
         #endregion
 
-        public bool addWorkOrderDocuments(int workOrdID, int oldWorOrdkId, string fileName,string workOrderNo,int uploaderID)
+        public bool addWorkOrderDocuments(int workOrdID, int oldWorkOrdId, string fileName,string workOrderNo,int uploaderID)
         {
             try
             {
                 // A document is matched on work order, old work order id and file name;
                 // re-uploading the same name updates the date but keeps the original UploadBy and
                 // logs no activity.
-                WorkOrderDocument woDoc = frontDB.WorkOrderDocuments.Where(wod => wod.WorkOrderId == workOrdID && wod.OldWorkOrderId == oldWorOrdkId && wod.FileName == fileName).FirstOrDefault();
+                WorkOrderDocument woDoc = frontDB.WorkOrderDocuments.Where(wod => wod.WorkOrderId == workOrdID && wod.OldWorkOrderId == oldWorkOrdId && wod.FileName == fileName).FirstOrDefault();
                 if (woDoc == null)
                 {
                     WorkOrderDocument woList = new WorkOrderDocument();
                     woList.WorkOrderId = workOrdID;
-                    woList.OldWorkOrderId = oldWorOrdkId;
+                    woList.OldWorkOrderId = oldWorkOrdId;
                     woList.FileName = fileName;
                     woList.UploadDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
                     woList.UploadBy = uploaderID;
@@ -782,7 +782,7 @@ namespace SelreNor.WebAPI.Models
                 else
                 {
                     woDoc.WorkOrderId = workOrdID;
-                    woDoc.OldWorkOrderId = oldWorOrdkId;
+                    woDoc.OldWorkOrderId = oldWorkOrdId;
                     woDoc.FileName = fileName;
                     woDoc.UploadDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
                     woDoc.WorkOrderNo = workOrderNo;
