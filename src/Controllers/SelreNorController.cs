@@ -326,7 +326,6 @@ namespace SelreNor.WebAPI.Controllers
         [HttpPost]
         public bool AddWorkOrderDocuments()
         {
-            HttpResponseMessage result = new HttpResponseMessage();
             var httpRequest = System.Web.HttpContext.Current.Request;
             string WorkOrderId = string.Empty;
             string OldWorkOrderId = string.Empty;
@@ -760,7 +759,6 @@ namespace SelreNor.WebAPI.Controllers
         [HttpPost]
         public bool AddMaintenanceDocument()
         {
-            HttpResponseMessage result = new HttpResponseMessage();
             var httpRequest = HttpContext.Current.Request;
             string MaintenanceID = string.Empty;
             string newFileName = string.Empty;
@@ -914,7 +912,6 @@ namespace SelreNor.WebAPI.Controllers
         [HttpPost]
         public bool CreateMaintenanceTaskDocument()
         {
-            HttpResponseMessage result = new HttpResponseMessage();
             var httpRequest = HttpContext.Current.Request;
             string MtAssignmentID = string.Empty;
             string newFileName = string.Empty;           
@@ -1231,34 +1228,34 @@ namespace SelreNor.WebAPI.Controllers
         [HttpPost]
         public int CreateCheckListForm(ChecklistForm contact)
         {
-            int chkivfl = checklistFormCModel.CreateCheckListForm(contact);
-            return chkivfl;
+            int formId = checklistFormCModel.CreateCheckListForm(contact);
+            return formId;
 
         }
 
         [HttpGet]
         public ChecklistForm GetCheckListFormByID(string contact)
         {
-            ChecklistForm chkivfl = checklistFormCModel.GetCheckListFormByID(Convert.ToInt32(contact)).FirstOrDefault();
-            return chkivfl;
+            ChecklistForm form = checklistFormCModel.GetCheckListFormByID(Convert.ToInt32(contact)).FirstOrDefault();
+            return form;
 
         }
 
         [HttpPost]
         public int CreateNewTask(string contact, ChecklistFormVersionTask value)
         {
-            string ck1 = contact.Substring(0, contact.IndexOf('-'));
-            string ck2 = contact.Substring(contact.IndexOf('-') + 1);
-            int chkivfl = checklistFormCModel.CreateNewTask(value, Convert.ToInt32(ck1), Convert.ToInt32(ck2));
-            return chkivfl;
+            string checklistFormId = contact.Substring(0, contact.IndexOf('-'));
+            string userId = contact.Substring(contact.IndexOf('-') + 1);
+            int res = checklistFormCModel.CreateNewTask(value, Convert.ToInt32(checklistFormId), Convert.ToInt32(userId));
+            return res;
 
         }
 
         [HttpGet]
         public List<ChecklistFormVersionTask> GetTasksByFormID(string contact)
         {
-            List<ChecklistFormVersionTask> chkivfl = checklistFormCModel.GetTasksByFormID(Convert.ToInt32(contact));
-            return chkivfl;
+            List<ChecklistFormVersionTask> tasks = checklistFormCModel.GetTasksByFormID(Convert.ToInt32(contact));
+            return tasks;
 
         }
 
@@ -1325,7 +1322,6 @@ namespace SelreNor.WebAPI.Controllers
         [HttpPost]
         public bool AddChecklistDocument()
         {
-            HttpResponseMessage result = new HttpResponseMessage();
             var httpRequest = HttpContext.Current.Request;
             string ChecklistFormID = string.Empty;
             string newFileName = string.Empty;
