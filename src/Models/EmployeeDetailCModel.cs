@@ -306,9 +306,7 @@ namespace SelreNor.WebAPI.Models
                         frontDB.CustomSaveChanges("Admin");
 
                         StringReader strEmailBody = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "User-Welcome.html"));
-                        string strEmailtemplate = strEmailBody.ReadToEnd();
-                        string body = string.Empty;
-                        body = strEmailtemplate;
+                        string body = strEmailBody.ReadToEnd();
                         body = body.Replace("$$flofano$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "flofano.png");
                         body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
                         body = body.Replace("$$PlayStore$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "play-store.png");
@@ -693,9 +691,7 @@ namespace SelreNor.WebAPI.Models
                     ///send email to user
                     StringReader strEmailBody = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "ResetPassword.html"));
                     string Url = WebConfigurationManager.AppSettings["AppBaseUrl"];
-                    string strEmailtemplate = strEmailBody.ReadToEnd();
-                    string body = string.Empty;
-                    body = strEmailtemplate;
+                    string body = strEmailBody.ReadToEnd();
                     body = body.Replace("$$flofano$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "flofano.png");
                     body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
                     body = body.Replace("$$UserName$$", emp.Firstname + " " + emp.Lastname);

@@ -164,23 +164,21 @@ namespace SelreNor.WebAPI.Models
                         // server path, so this needs a live HttpContext and throws outside a web
                         // request.
                         StringReader rdr = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "JobCompleted.html"));
-                        string readFile = rdr.ReadToEnd();
-                        string findString = string.Empty;
-                        findString = readFile;
-                        findString = findString.Replace("$$UserName$$", HttpUtility.HtmlEncode(empDetail.Firstname + " " + empDetail.Lastname));
-                        findString = findString.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(mgrDetail.Firstname + " " + mgrDetail.Lastname));
+                        string body = rdr.ReadToEnd();
+                        body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(empDetail.Firstname + " " + empDetail.Lastname));
+                        body = body.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(mgrDetail.Firstname + " " + mgrDetail.Lastname));
                         // WoDateTime uses the culture's default DateTime format, while CDate uses
                         // a fixed dd/MM/yyyy HH:mm format.
-                        findString = findString.Replace("$$WoDateTime$$", Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString());
+                        body = body.Replace("$$WoDateTime$$", Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString());
                         // The number shown is "MT" plus the maintenance ID, followed by the work
                         // order number, for example "MT42 WO100".
-                        findString = findString.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode("MT" + mtList.MaintenanceID.ToString() + " " + WoDetail.WorkOrderNo));
-                        findString = findString.Replace("$$CDate$$", Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
-                        findString = findString.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
-                        findString = findString.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
+                        body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode("MT" + mtList.MaintenanceID.ToString() + " " + WoDetail.WorkOrderNo));
+                        body = body.Replace("$$CDate$$", Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
+                        body = body.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
+                        body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
                         // The manager is the recipient and the employee's address goes in as the
                         // last argument.
-                        common.SendEMail(mgrDetail.EmailAddress, "Maintenance is Completed", findString, empDetail.EmailAddress);
+                        common.SendEMail(mgrDetail.EmailAddress, "Maintenance is Completed", body, empDetail.EmailAddress);
                     }
 
                     if (status == "Accepted")
@@ -188,32 +186,28 @@ namespace SelreNor.WebAPI.Models
                         // Accepted and Declined share the JobMTRejected template, and only the
                         // $$ARStatus$$ word tells them apart.
                         StringReader rdr = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "JobMTRejected.html"));
-                        string readFile = rdr.ReadToEnd();
-                        string findString = string.Empty;
-                        findString = readFile;
-                        findString = findString.Replace("$$UserName$$", HttpUtility.HtmlEncode(empDetail.Firstname + " " + empDetail.Lastname));
-                        findString = findString.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(mgrDetail.Firstname + " " + mgrDetail.Lastname));
-                        findString = findString.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode("MT" + mtList.MaintenanceID.ToString() + " " + WoDetail.WorkOrderNo));
-                        findString = findString.Replace("$$ARStatus$$", "accepted");
-                        findString = findString.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
-                        findString = findString.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
-                        common.SendEMail(mgrDetail.EmailAddress, "Maintenance Accepted", findString, empDetail.EmailAddress);
+                        string body = rdr.ReadToEnd();
+                        body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(empDetail.Firstname + " " + empDetail.Lastname));
+                        body = body.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(mgrDetail.Firstname + " " + mgrDetail.Lastname));
+                        body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode("MT" + mtList.MaintenanceID.ToString() + " " + WoDetail.WorkOrderNo));
+                        body = body.Replace("$$ARStatus$$", "accepted");
+                        body = body.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
+                        body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
+                        common.SendEMail(mgrDetail.EmailAddress, "Maintenance Accepted", body, empDetail.EmailAddress);
                     }
 
 
                     if (status == "Declined")
                     {
                         StringReader rdr = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "JobMTRejected.html"));
-                        string readFile = rdr.ReadToEnd();
-                        string findString = string.Empty;
-                        findString = readFile;
-                        findString = findString.Replace("$$UserName$$", HttpUtility.HtmlEncode(empDetail.Firstname + " " + empDetail.Lastname));
-                        findString = findString.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(mgrDetail.Firstname + " " + mgrDetail.Lastname));
-                        findString = findString.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode("MT" + mtList.MaintenanceID.ToString() + " " + WoDetail.WorkOrderNo));
-                        findString = findString.Replace("$$ARStatus$$", "rejected");
-                        findString = findString.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
-                        findString = findString.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
-                        common.SendEMail(mgrDetail.EmailAddress, "Maintenance Rejected", findString, empDetail.EmailAddress);
+                        string body = rdr.ReadToEnd();
+                        body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(empDetail.Firstname + " " + empDetail.Lastname));
+                        body = body.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(mgrDetail.Firstname + " " + mgrDetail.Lastname));
+                        body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode("MT" + mtList.MaintenanceID.ToString() + " " + WoDetail.WorkOrderNo));
+                        body = body.Replace("$$ARStatus$$", "rejected");
+                        body = body.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
+                        body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
+                        common.SendEMail(mgrDetail.EmailAddress, "Maintenance Rejected", body, empDetail.EmailAddress);
                     }
                     return true;
                 }
@@ -1100,25 +1094,23 @@ namespace SelreNor.WebAPI.Models
                         {
                             StringReader reader = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "MaintenanceAssignment.html"));
                             var baseUrl = System.Web.Configuration.WebConfigurationManager.AppSettings["AppBaseUrl"];
-                            string readFile = reader.ReadToEnd();
-                            string acString = string.Empty;
-                            acString = readFile;
-                            acString = acString.Replace("$$UserName$$", HttpUtility.HtmlEncode(emp.Firstname + " " + emp.Lastname));
-                            acString = acString.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(Convert.ToString(wOrd.WorkOrderNo)));
-                            acString = acString.Replace("$$Description$$", HttpUtility.HtmlEncode(mtAst.Description));
-                            acString = acString.Replace("$$Address$$", HttpUtility.HtmlEncode(woAddress));
+                            string body = reader.ReadToEnd();
+                            body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(emp.Firstname + " " + emp.Lastname));
+                            body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(Convert.ToString(wOrd.WorkOrderNo)));
+                            body = body.Replace("$$Description$$", HttpUtility.HtmlEncode(mtAst.Description));
+                            body = body.Replace("$$Address$$", HttpUtility.HtmlEncode(woAddress));
                             // The link and manager phone placeholders are always blanked, so the
                             // template shows no value for them.
-                            acString = acString.Replace("$$Link$$", "");
-                            acString = acString.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(wOrd.ProjectManager));
-                            acString = acString.Replace("$$ManagerPhoneNumber$$", "");
+                            body = body.Replace("$$Link$$", "");
+                            body = body.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(wOrd.ProjectManager));
+                            body = body.Replace("$$ManagerPhoneNumber$$", "");
                             // The "-" to "/" replacement covers cultures whose date separator
                             // would otherwise turn "/" into "-".
-                            acString = acString.Replace("$$StartTime$$", mtAst.FromDate.ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
-                            acString = acString.Replace("$$EndTime$$", mtAst.ToDate.ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
-                            acString = acString.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
-                            acString = acString.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
-                            common.SendEMail(emp.EmailAddress, wOrd.WorkOrderNo + " - Maintenance Assignment Request", acString, string.Empty);
+                            body = body.Replace("$$StartTime$$", mtAst.FromDate.ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
+                            body = body.Replace("$$EndTime$$", mtAst.ToDate.ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
+                            body = body.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
+                            body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
+                            common.SendEMail(emp.EmailAddress, wOrd.WorkOrderNo + " - Maintenance Assignment Request", body, string.Empty);
 
                             if (isSendSMS)
                             {
@@ -1411,21 +1403,19 @@ namespace SelreNor.WebAPI.Models
                         MaintenanceType mtType = frontDB.MaintenanceTypes.FirstOrDefault(ed => ed.ID == mtDetail.MaintenanceTypeId);
 
                         StringReader rdr = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "JobMTRaised.html"));
-                        string readFile = rdr.ReadToEnd();
-                        string findString = string.Empty;
-                        findString = readFile;
-                        findString = findString.Replace("$$UserName$$", HttpUtility.HtmlEncode(empDetail.Firstname + " " + empDetail.Lastname));
-                        findString = findString.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(mgrDetail.Firstname + " " + mgrDetail.Lastname));
-                        findString = findString.Replace("$$MaintenanceType$$", HttpUtility.HtmlEncode(mtType.Title));
-                        findString = findString.Replace("$$MaintenancePart$$", HttpUtility.HtmlEncode(mtPType.Title));
-                        findString = findString.Replace("$$Comments$$", HttpUtility.HtmlEncode(mtDocs.TaskDescription));
-                        findString = findString.Replace("$$RaisedDate$$", Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
+                        string body = rdr.ReadToEnd();
+                        body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(empDetail.Firstname + " " + empDetail.Lastname));
+                        body = body.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(mgrDetail.Firstname + " " + mgrDetail.Lastname));
+                        body = body.Replace("$$MaintenanceType$$", HttpUtility.HtmlEncode(mtType.Title));
+                        body = body.Replace("$$MaintenancePart$$", HttpUtility.HtmlEncode(mtPType.Title));
+                        body = body.Replace("$$Comments$$", HttpUtility.HtmlEncode(mtDocs.TaskDescription));
+                        body = body.Replace("$$RaisedDate$$", Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
                         // In this email the number is "MT" plus the maintenance ID only, without
                         // the work order number.
-                        findString = findString.Replace("$$WorkOrderNo$$", "MT" + mtAssignmentDetail.MaintenanceID.ToString());
-                        findString = findString.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
-                        findString = findString.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
-                        common.SendEMail(mgrDetail.EmailAddress, " Maintenance Raised", findString, empDetail.EmailAddress);
+                        body = body.Replace("$$WorkOrderNo$$", "MT" + mtAssignmentDetail.MaintenanceID.ToString());
+                        body = body.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
+                        body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
+                        common.SendEMail(mgrDetail.EmailAddress, " Maintenance Raised", body, empDetail.EmailAddress);
 
                     }
 

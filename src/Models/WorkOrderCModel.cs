@@ -431,49 +431,43 @@ namespace SelreNor.WebAPI.Models
                     {
                         //EMAIL-JOB COMPLETION
                         StringReader reader = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "JobCompleted.html"));
-                        string readFile = reader.ReadToEnd();
-                        string myString = string.Empty;
-                        myString = readFile;
-                        myString = myString.Replace("$$UserName$$", HttpUtility.HtmlEncode(empFrom.Firstname + " " + empFrom.Lastname));
-                        myString = myString.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(empTo.Firstname + " " + empTo.Lastname));
-                        myString = myString.Replace("$$WoDateTime$$", Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString());
-                        myString = myString.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(workAstList.WorkOrderNo));
-                        myString = myString.Replace("$$CDate$$", Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
-                        myString = myString.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
-                        myString = myString.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
-                        common.SendEMail(empTo.EmailAddress, "Job is Completed", myString, empFrom.EmailAddress);
+                        string body = reader.ReadToEnd();
+                        body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(empFrom.Firstname + " " + empFrom.Lastname));
+                        body = body.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(empTo.Firstname + " " + empTo.Lastname));
+                        body = body.Replace("$$WoDateTime$$", Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString());
+                        body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(workAstList.WorkOrderNo));
+                        body = body.Replace("$$CDate$$", Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow).ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
+                        body = body.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
+                        body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
+                        common.SendEMail(empTo.EmailAddress, "Job is Completed", body, empFrom.EmailAddress);
                     }
 
                     if (status == "Accepted")
                     {
                         //EMAIL-JOBMTACCEPTED
                         StringReader readerAR = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "JobMTRejected.html"));
-                        string readFileAR = readerAR.ReadToEnd();
-                        string myStringAR = string.Empty;
-                        myStringAR = readFileAR;
-                        myStringAR = myStringAR.Replace("$$UserName$$", HttpUtility.HtmlEncode(empFrom.Firstname + " " + empFrom.Lastname));
-                        myStringAR = myStringAR.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(empTo.Firstname + " " + empTo.Lastname));
-                        myStringAR = myStringAR.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(workAstList.WorkOrderNo));
-                        myStringAR = myStringAR.Replace("$$ARStatus$$", "accepted");
-                        myStringAR = myStringAR.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
-                        myStringAR = myStringAR.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
-                        common.SendEMail(empTo.EmailAddress, "Job Accepted", myStringAR, empFrom.EmailAddress);
+                        string body = readerAR.ReadToEnd();
+                        body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(empFrom.Firstname + " " + empFrom.Lastname));
+                        body = body.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(empTo.Firstname + " " + empTo.Lastname));
+                        body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(workAstList.WorkOrderNo));
+                        body = body.Replace("$$ARStatus$$", "accepted");
+                        body = body.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
+                        body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
+                        common.SendEMail(empTo.EmailAddress, "Job Accepted", body, empFrom.EmailAddress);
                     }
 
                     if (status == "Declined")
                     {
                         //EMAIL-JOBMTDECLINED
                         StringReader readerDM = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "JobMTRejected.html"));
-                        string readFileDM = readerDM.ReadToEnd();
-                        string myStringDM = string.Empty;
-                        myStringDM = readFileDM;
-                        myStringDM = myStringDM.Replace("$$UserName$$", HttpUtility.HtmlEncode(empFrom.Firstname + " " + empFrom.Lastname));
-                        myStringDM = myStringDM.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(empTo.Firstname + " " + empTo.Lastname));
-                        myStringDM = myStringDM.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(workAstList.WorkOrderNo));
-                        myStringDM = myStringDM.Replace("$$ARStatus$$", "rejected");
-                        myStringDM = myStringDM.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
-                        myStringDM = myStringDM.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
-                        common.SendEMail(empTo.EmailAddress, "Job Rejected", myStringDM, empFrom.EmailAddress);
+                        string body = readerDM.ReadToEnd();
+                        body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(empFrom.Firstname + " " + empFrom.Lastname));
+                        body = body.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(empTo.Firstname + " " + empTo.Lastname));
+                        body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(workAstList.WorkOrderNo));
+                        body = body.Replace("$$ARStatus$$", "rejected");
+                        body = body.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
+                        body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
+                        common.SendEMail(empTo.EmailAddress, "Job Rejected", body, empFrom.EmailAddress);
                     }
                     return true;
                 }
@@ -681,27 +675,25 @@ namespace SelreNor.WebAPI.Models
                             //EMAIL-WORKORDERASSIGNMENT
                             StringReader reader = new StringReader(File.ReadAllText(HttpContext.Current.Server.MapPath(ConfigurationManager.AppSettings["EmailTemplate"]) + "WorkOrderAssignment.html"));
                             string AppBaseUrl = WebConfigurationManager.AppSettings["AppBaseUrl"];
-                            string readFile = reader.ReadToEnd();
-                            string myString = string.Empty;
-                            myString = readFile;
-                            myString = myString.Replace("$$UserName$$", HttpUtility.HtmlEncode(emp.Firstname + " " + emp.Lastname));
-                            myString = myString.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(Convert.ToString(wOrd.WorkOrderNo)));
-                            myString = myString.Replace("$$Description$$", HttpUtility.HtmlEncode(workAst.Description));
-                            myString = myString.Replace("$$Address$$", HttpUtility.HtmlEncode(woAddress));
+                            string body = reader.ReadToEnd();
+                            body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(emp.Firstname + " " + emp.Lastname));
+                            body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(Convert.ToString(wOrd.WorkOrderNo)));
+                            body = body.Replace("$$Description$$", HttpUtility.HtmlEncode(workAst.Description));
+                            body = body.Replace("$$Address$$", HttpUtility.HtmlEncode(woAddress));
                             // The placeholder here has three leading dollar signs, unlike the
                             // others, and is replaced with an empty string; the manager phone is
                             // likewise blanked.
-                            myString = myString.Replace("$$$Link$$", "");
-                            myString = myString.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(wOrd.ProjectManager));
-                            myString = myString.Replace("$$ManagerPhoneNumber$$", "");
+                            body = body.Replace("$$$Link$$", "");
+                            body = body.Replace("$$ManagerName$$", HttpUtility.HtmlEncode(wOrd.ProjectManager));
+                            body = body.Replace("$$ManagerPhoneNumber$$", "");
                             // Formatting with "dd/MM/yyyy HH:mm" can still emit the culture's date
                             // separator, so dashes are swapped for slashes; e.g. 05-03-2024 09:30
                             // becomes 05/03/2024 09:30.
-                            myString = myString.Replace("$$StartTime$$", workAst.FromDate.ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
-                            myString = myString.Replace("$$EndTime$$", workAst.ToDate.ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
-                            myString = myString.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
-                            myString = myString.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
-                            common.SendEMail(emp.EmailAddress, wOrd.WorkOrderNo + " - Work Order Assignment Request", myString, string.Empty);
+                            body = body.Replace("$$StartTime$$", workAst.FromDate.ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
+                            body = body.Replace("$$EndTime$$", workAst.ToDate.ToString("dd/MM/yyyy HH:mm").Replace("-", "/"));
+                            body = body.Replace("$$caldario$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "caldario.png");
+                            body = body.Replace("$$logo$$", ConfigurationManager.AppSettings["EmailTemplateURL"] + "Logo.png");
+                            common.SendEMail(emp.EmailAddress, wOrd.WorkOrderNo + " - Work Order Assignment Request", body, string.Empty);
 
                             if (isSendSMS)
                             {
