@@ -53,7 +53,7 @@ namespace SelreNor.WebAPI
             }
             if (ex.HelpLink != null)
             {
-                message += string.Format("HelpLink: {0}", ex.HelpLink.ToString());
+                message += string.Format("HelpLink: {0}", ex.HelpLink);
                 message += Environment.NewLine;
             }
 

@@ -175,7 +175,7 @@ namespace SelreNor.WebAPI.Common
                 //Add the Creddentials
                 objSMTPClient.DeliveryMethod = System.Net.Mail.SmtpDeliveryMethod.Network;
                 objSMTPClient.EnableSsl = Convert.ToBoolean(System.Web.Configuration.WebConfigurationManager.AppSettings["EnableSsl"]);
-                objSMTPClient.Host = Convert.ToString(System.Web.Configuration.WebConfigurationManager.AppSettings["SMTPHost"]);
+                objSMTPClient.Host = System.Web.Configuration.WebConfigurationManager.AppSettings["SMTPHost"];
                 objSMTPClient.Port = Convert.ToInt32(System.Web.Configuration.WebConfigurationManager.AppSettings["SMTPPort"]); // 25 587 465
                 System.Net.NetworkCredential objSMTPAuth = new System.Net.NetworkCredential(System.Web.Configuration.WebConfigurationManager.AppSettings["Email"], System.Web.Configuration.WebConfigurationManager.AppSettings["Password"]);
                 objSMTPClient.UseDefaultCredentials = false;

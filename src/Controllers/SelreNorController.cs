@@ -313,8 +313,7 @@ namespace SelreNor.WebAPI.Controllers
         [HttpPost]
         public string CreateWorkOrderAssignment(WorkOrderAssignment contact)
         {
-            string res = string.Empty;
-            res = workOrderCModel.createWorkOrderAssignment(contact);
+            string res = workOrderCModel.createWorkOrderAssignment(contact);
             if (!string.IsNullOrEmpty(res))
             {
                 jobCModel.updateJobStatus(Convert.ToInt32(contact.WorkOrderId));
@@ -1168,16 +1167,14 @@ namespace SelreNor.WebAPI.Controllers
         [HttpPost]
         public bool AddTimesheetStartTime(TimesheetDaily Tsd)
         {
-            bool res = false;
-            res = timesheetCModel.AddTimesheetStartTime(Tsd);
+            bool res = timesheetCModel.AddTimesheetStartTime(Tsd);
             return res;
         }
 
         [HttpPost]
         public bool UpdateTimesheetTime(TimesheetDaily Tsd)
         {
-            bool res = false;
-            res = timesheetCModel.UpdateTimesheetTime(Tsd);
+            bool res = timesheetCModel.UpdateTimesheetTime(Tsd);
             return res;
         }
 

@@ -616,8 +616,7 @@ namespace SelreNor.WebAPI.Models
 
             try
             {
-                EmployeeDetail emp = null;
-                emp = frontDB.EmployeeDetails.First(ed => ed.ResetPasswordToken == token);
+                EmployeeDetail emp = frontDB.EmployeeDetails.First(ed => ed.ResetPasswordToken == token);
                 if (emp != null)
                 {
                     emp.Password = common.EncodePasswordToBase64(password);
@@ -679,8 +678,7 @@ namespace SelreNor.WebAPI.Models
 
             try
             {
-                EmployeeDetail emp = null;
-                emp = frontDB.EmployeeDetails.First(ed => ed.EmailAddress == email);
+                EmployeeDetail emp = frontDB.EmployeeDetails.First(ed => ed.EmailAddress == email);
                 if (emp != null)
                 {
                     string token = common.RandomString(20);

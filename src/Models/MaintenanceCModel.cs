@@ -121,14 +121,11 @@ namespace SelreNor.WebAPI.Models
                 // dereferenced inside the email branches, where it throws and is caught below.
                 if (mtList != null)
                 {
-                    EmployeeDetail empDetail = null;
-                    empDetail = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == mtList.UserId);
+                    EmployeeDetail empDetail = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == mtList.UserId);
 
-                    EmployeeDetail mgrDetail = null;
-                    mgrDetail = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == mtList.AssignBy);
+                    EmployeeDetail mgrDetail = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == mtList.AssignBy);
 
-                    WorkOrder WoDetail = null;
-                    WoDetail = frontDB.WorkOrders.FirstOrDefault(ed => ed.ID == mtList.WorkOrderId);
+                    WorkOrder WoDetail = frontDB.WorkOrders.FirstOrDefault(ed => ed.ID == mtList.WorkOrderId);
 
                     // The status is saved before the activity entry and the emails, so a mail
                     // failure returns false even though the new status is already stored.
@@ -1067,8 +1064,7 @@ namespace SelreNor.WebAPI.Models
                     foreach (MaintenanceAssignment mtAst in mtAsgtList)
                     {
                         var emp = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == mtAst.UserId);
-                        WorkOrder wOrd = null;
-                        wOrd = frontDB.WorkOrders.FirstOrDefault(ed => ed.ID == mtAst.WorkOrderId);
+                        WorkOrder wOrd = frontDB.WorkOrders.FirstOrDefault(ed => ed.ID == mtAst.WorkOrderId);
                         // jobDetail is matched on OldJobId against the work order's JobBookId, and
                         // the address stays empty when no job detail matches.
                         JobDetail jobDetail = wOrd != null ? frontDB.JobDetails.FirstOrDefault(ed => ed.OldJobId == wOrd.JobBookId) : null;
@@ -1096,7 +1092,7 @@ namespace SelreNor.WebAPI.Models
                             var baseUrl = System.Web.Configuration.WebConfigurationManager.AppSettings["AppBaseUrl"];
                             string body = reader.ReadToEnd();
                             body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(emp.Firstname + " " + emp.Lastname));
-                            body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(Convert.ToString(wOrd.WorkOrderNo)));
+                            body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(wOrd.WorkOrderNo));
                             body = body.Replace("$$Description$$", HttpUtility.HtmlEncode(mtAst.Description));
                             body = body.Replace("$$Address$$", HttpUtility.HtmlEncode(woAddress));
                             // The link and manager phone placeholders are always blanked, so the
@@ -1392,11 +1388,9 @@ namespace SelreNor.WebAPI.Models
                         MaintenanceAssignment mtAssignmentDetail = frontDB.MaintenanceAssignments.FirstOrDefault(ed => ed.ID == mtDocs.MtAssignmentID);
                         Maintenance mtDetail = frontDB.Maintenances.FirstOrDefault(ed => ed.ID == mtAssignmentDetail.MaintenanceID);
 
-                        EmployeeDetail empDetail = null;
-                        empDetail = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == mtAssignmentDetail.UserId);
+                        EmployeeDetail empDetail = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == mtAssignmentDetail.UserId);
 
-                        EmployeeDetail mgrDetail = null;
-                        mgrDetail = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == mtAssignmentDetail.AssignBy);
+                        EmployeeDetail mgrDetail = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == mtAssignmentDetail.AssignBy);
 
                         MaintenancePartType mtPType = frontDB.MaintenancePartTypes.FirstOrDefault(ed => ed.ID == mtDetail.MaintenancePartTypeId);
 

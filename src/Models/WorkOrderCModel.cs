@@ -388,11 +388,9 @@ namespace SelreNor.WebAPI.Models
                 WorkOrderAssignment workAstList = frontDB.WorkOrderAssignments.Where(woa => woa.ID == workAstId).FirstOrDefault();
                 if (workAstList != null)
                 {
-                    EmployeeDetail empFrom = null;
-                    empFrom = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == workAstList.UserId);
+                    EmployeeDetail empFrom = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == workAstList.UserId);
 
-                    EmployeeDetail empTo = null;
-                    empTo = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == workAstList.AssignBy);
+                    EmployeeDetail empTo = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == workAstList.AssignBy);
 
                     workAstList.WorkOrderAssignmentStatus = status;
                     workAstList.ModifyDate = Common.Common.GetCurrentAESTDateTime(DateTime.UtcNow);
@@ -640,8 +638,7 @@ namespace SelreNor.WebAPI.Models
                     foreach (WorkOrderAssignment workAst in workAsgtList)
                     {
                         EmployeeDetail emp = frontDB.EmployeeDetails.FirstOrDefault(ed => ed.ID == workAst.UserId);
-                        WorkOrder wOrd = null;
-                        wOrd = frontDB.WorkOrders.FirstOrDefault(ed => ed.ID == workAst.WorkOrderId);
+                        WorkOrder wOrd = frontDB.WorkOrders.FirstOrDefault(ed => ed.ID == workAst.WorkOrderId);
 
                         var jobDetail = wOrd != null ? frontDB.JobDetails.FirstOrDefault(ed => ed.OldJobId == wOrd.JobBookId) : null;
                         string woAddress = string.Empty;
@@ -677,7 +674,7 @@ namespace SelreNor.WebAPI.Models
                             string AppBaseUrl = WebConfigurationManager.AppSettings["AppBaseUrl"];
                             string body = reader.ReadToEnd();
                             body = body.Replace("$$UserName$$", HttpUtility.HtmlEncode(emp.Firstname + " " + emp.Lastname));
-                            body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(Convert.ToString(wOrd.WorkOrderNo)));
+                            body = body.Replace("$$WorkOrderNo$$", HttpUtility.HtmlEncode(wOrd.WorkOrderNo));
                             body = body.Replace("$$Description$$", HttpUtility.HtmlEncode(workAst.Description));
                             body = body.Replace("$$Address$$", HttpUtility.HtmlEncode(woAddress));
                             // The placeholder here has three leading dollar signs, unlike the
