@@ -81,35 +81,6 @@ namespace SelreNor.WebAPI.Models
                }).OrderBy(a => a.TrackDatetime);
 
 
-            // This document query is built but never enumerated, so it never runs and has no
-            // effect on the result.
-            var results2 = frontDB.sp_GetActivityTrackerDocument(workOrdNo)
-            .Where(actTrak => actTrak.CategoryID == (int)Common.Common.ActivityCategories.DocumentUpload)
-            .AsEnumerable()
-            .Select(actTrak => new
-            {
-                ID = actTrak.ID,
-                TrackDatetime = actTrak.TrackDatetime,
-                UserName = actTrak.UserName,
-                DescriptionFormat = actTrak.DescriptionFormat,
-                CategoryTitle = actTrak.CategoryTitle,
-                WorkOrderNo = actTrak.WorkOrderNo,
-                ManagerName = actTrak.ManagerName,
-                CategoryID = actTrak.CategoryID,
-                FileName = actTrak.FileName
-            })
-            .Select(x => new sp_GetActivityTrackerDocument_Result()
-            {
-                ID = x.ID,
-                TrackDatetime = x.TrackDatetime,
-                UserName = x.UserName,
-                DescriptionFormat = x.DescriptionFormat.Replace("$$managername$$", x.ManagerName).Replace("$$username$$", x.UserName).Replace("$$WONumber$$", x.WorkOrderNo).Replace("$$documentname$$", x.FileName),
-                CategoryTitle = x.CategoryTitle,
-                WorkOrderNo = x.WorkOrderNo,
-                ManagerName = x.ManagerName,
-                CategoryID = x.CategoryID
-            }).OrderBy(a => a.TrackDatetime);
-
             return results.ToList();
             }
             catch (Exception ex)
@@ -131,7 +102,7 @@ namespace SelreNor.WebAPI.Models
         {
             try
             {
-                var results2 = frontDB.sp_GetActivityTrackerDocument(workOrdNo)
+                var results = frontDB.sp_GetActivityTrackerDocument(workOrdNo)
                .Where(actTrak => actTrak.CategoryID == (int)Common.Common.ActivityCategories.DocumentUpload)
                .AsEnumerable()
                .Select(actTrak => new
@@ -158,7 +129,7 @@ namespace SelreNor.WebAPI.Models
                    CategoryID = x.CategoryID
                }).OrderBy(a => a.TrackDatetime);
 
-                return results2.ToList();
+                return results.ToList();
             }
             catch (Exception ex)
             {
