@@ -587,7 +587,7 @@ namespace SelreNor.WebAPI.Models
                     employeeDetail = frontDB.EmployeeDetails.Where(emp => emp.EmailAddress == email).FirstOrDefault();
                 }
 
-                return employeeDetail != null ? false : true;
+                return employeeDetail == null;
             }
             catch (Exception)
             {

@@ -40,7 +40,7 @@ namespace SelreNor.WebAPI.Models
                 var dd = frontDB.Notifications.Add(_notification);
                 // Saved through CustomSaveChanges with "Admin" as the argument whoever the real
                 // caller is.
-                var d3 = frontDB.CustomSaveChanges("Admin");
+                var result = frontDB.CustomSaveChanges("Admin");
 
                 return true;
             }

@@ -706,11 +706,11 @@ namespace SelreNor.WebAPI.Models
                 {
                     if (type == "Work")
                     {
-                        return (timesheet.First().WorkOrderAssignmentID == woMtID) ? true : false;
+                        return timesheet.First().WorkOrderAssignmentID == woMtID;
                     }
                     else
                     {
-                        return (timesheet.First().MtAssignmentID == woMtID) ? true : false;
+                        return timesheet.First().MtAssignmentID == woMtID;
                     }
 
                 }

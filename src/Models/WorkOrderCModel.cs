@@ -599,11 +599,10 @@ namespace SelreNor.WebAPI.Models
                     {
                         getwOrdAsmnt.ForEach(cc =>
                         {
-                            var wAssgn = cc;
                             // Exactly the assignment whose ID matches the first open timesheet
                             // gets IsContinue; all others are set false, so at most one row shows
                             // the button.
-                            wAssgn.IsContinue = cc.ID == tSheetStart.First().WorkOrderAssignmentID ? true : false;
+                            cc.IsContinue = cc.ID == tSheetStart.First().WorkOrderAssignmentID;
                         });
                     }
                     else
